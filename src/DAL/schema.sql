@@ -1,0 +1,3 @@
+-- NetTrmp Common: the whole database schema (PostgreSQL 15).
+-- Unquoted identifiers; column types follow the casts in the BLL (Guid uuid, int integer, long bigint,
+-- decimal numeric, DateTime timestamp, string text/varchar, byte[] bytea).
