@@ -12,7 +12,7 @@ namespace TortaVia.NetTrmp.Common.BLL.RedPocket
     /// <summary>
     /// 自定义导入窗体，红包人员表
     /// </summary>
-    public sealed class PocketPeopleImport : Import
+    public sealed class PocketPeopleImport : TortaVia.Office.Excel.Import
     {
 
             /// <summary>

@@ -87,7 +87,7 @@ namespace TortaVia.NetTrmp.Common.BLL
             return dal.Search<T>(CustomerId, IsSearchCustomerToken, CustomerToken, IsSearchCustomerName, CustomerName, CustomerAppLogo, CustomerAppName, CustomerCopyRight, CustomerAppVersion, IsSupportGoods, IsSupportExposure, IsSearchCompanyId, CompanyId, IsSearchCompanyName, CompanyName, pageInfo);
         }
 
-        public static T GetSettingForUserAndType<T>(PeopleSimple user, TortaVia.NetTrmp.Common.Model.Customer.SettingType type) 
+        public static T GetSettingForUserAndType<T>(Model.PeopleSimple user, TortaVia.NetTrmp.Common.Model.Customer.SettingType type) 
             where T : class, ICloneable
         {
             return GetSettingForUserAndType<T>(user.CompanyId, type);

@@ -157,11 +157,11 @@ namespace TortaVia.NetTrmp.Common.BLL
                 DateTime dateTime2 = value.AddDays(28.0);
                 if (dateTime2.Month == month)
                 {
-                    dateTime2 = dateTime2.AddDays(-1.0);
+                    dateTime2 = dateTime2.AddDays(6.0);
                 }
                 else
                 {
-                    dateTime2 = dateTime2.AddDays(6.0);
+                    dateTime2 = dateTime2.AddDays(-1.0);
                 }
                 return new DateRange(value, dateTime2);
             }

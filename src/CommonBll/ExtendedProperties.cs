@@ -201,7 +201,7 @@ namespace TortaVia.NetTrmp.Common.BLL
         /// <param name="sortField">排序字段名</param>
         /// <param name="sortType">排序顺序类型</param>
         /// <returns>自定义属性数据集</returns>
-        public static DataTable GetRelatedProperties(int customerId, ResourceCategory resourceCategory, string sortField = "OrderIndex", SortType sortType = SortType.DESC)
+        public static DataTable GetRelatedProperties(int customerId, Enums.ResourceCategory resourceCategory, string sortField = "OrderIndex", SortType sortType = SortType.DESC)
         {
             return GetAvailableProperties(customerId, string.Empty, string.Empty, string.Empty, (int)resourceCategory, sortField, sortType, null);
         }
@@ -212,7 +212,7 @@ namespace TortaVia.NetTrmp.Common.BLL
         /// <param name="resourceCategory">资源类别（参见TortaVia.NetTrmp.Common.Enums.ResourceCategory）</param>
         /// <param name="customerId">客户标识</param>
         /// <returns>最重要的自定义属性对象</returns>
-        public static TortaVia.NetTrmp.Common.Model.ExtendedProperties GetForemostProperty(ResourceCategory resourceCategory, int customerId = -1)
+        public static TortaVia.NetTrmp.Common.Model.ExtendedProperties GetForemostProperty(Enums.ResourceCategory resourceCategory, int customerId = -1)
         {
             DataTable dt = GetAvailableProperties(customerId, string.Empty, string.Empty, string.Empty, (int)resourceCategory, "SignificanceLevel", SortType.DESC, null);
             if (dt != null && dt.Rows.Count > 0)

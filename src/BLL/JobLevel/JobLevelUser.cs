@@ -1,5 +1,4 @@
 using TortaVia.Cache;
-using TortaVia.NetTrmp.Common.BLL.Personal;
 using TortaVia.NetTrmp.Common.IDAL.JobLevel;
 using TortaVia.NetTrmp.Common.Model;
 using TortaVia.NetTrmp.Common.Model.JobLevel;
@@ -200,7 +199,7 @@ namespace TortaVia.NetTrmp.Common.BLL.JobLevel
         public static int AddUser(Guid jobLevelId, string creator, string creatorRange, string userId)
         {
             int result = 0;
-            Model.People user = TortaVia.NetTrmp.Common.BLL.Personal.People.GetModel(userId);
+            Model.People user = People.GetModel(userId);
             if (user != null)
             {
                 if (user.Company == creatorRange || user.Company.StartsWith(creatorRange + ":"))

@@ -99,7 +99,7 @@ namespace TortaVia.NetTrmp.Common.BLL.Monitor
                 //用户Id
                 directionModel.id = monitor.Username;
                 //姓名
-                directionModel.name = Personal.People.GetPeopleNames(monitor.Username, '|');
+                directionModel.name = People.GetPeopleNames(monitor.Username, '|');
                 //机构信息
                 DirectionalType directionalType;
                 string companyId;

@@ -35,7 +35,7 @@ namespace TortaVia.NetTrmp.Common.BLL.UserGroup
             this.TableValue.Columns.Add("性别");
             this.TableValue.Columns.Add("所属机构");
 
-            DataTable dtUsers = UserGroup.GroupUser.GetGroupUsers(this._groupId, this._companyId, this._userText, this._companyId, this._sortField, this._sortType, pageInfo);
+            DataTable dtUsers = GroupUser.GetGroupUsers(this._groupId, this._companyId, this._userText, this._companyId, this._sortField, this._sortType, pageInfo);
             if (dtUsers != null && dtUsers.Rows.Count > 0)
             {
                 foreach (DataRow dr in dtUsers.Rows)

@@ -124,12 +124,12 @@ namespace TortaVia.NetTrmp.Common.BLL.RedPocket
 
         private static string UserInfoEncode(string info)
         {
-            return Utility.EnDeCryption.DeEnCode.Encode(info);
+            return TortaVia.Utility.EnDeCryption.DeEnCode.Encode(info);
         }
 
         private static string UserInfoDecode(string info)
         {
-            return Utility.EnDeCryption.DeEnCode.Decode(info);
+            return TortaVia.Utility.EnDeCryption.DeEnCode.Decode(info);
         }
 
         #endregion 扩展方法

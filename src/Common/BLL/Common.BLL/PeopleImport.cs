@@ -16,7 +16,7 @@ namespace TortaVia.NetTrmp.Common.BLL
     /// <summary>
     /// 从Excel导入生产人员的类
     /// </summary>
-    public class PeopleImport : Import
+    public class PeopleImport : TortaVia.Office.Excel.Import
     {
         private string _excel;
         private string _managerRange;

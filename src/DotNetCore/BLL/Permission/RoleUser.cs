@@ -177,7 +177,7 @@ namespace TortaVia.NetTrmp.Common.BLL.Permission
                 pageInfo.SortType2 = SortType.ASC;
             }
 
-            DataTable dt = Search(roleId: roleId, pageInfo: pageInfo);
+            DataTable dt = Search(RoleID: roleId, pageInfo: pageInfo);
             if (pageInfo != null)
             {
                 totalCount = pageInfo.RecordCount;
@@ -192,7 +192,7 @@ namespace TortaVia.NetTrmp.Common.BLL.Permission
         public static DataTable GetRoleUsers(int roleId, string companyId, string userText, string userRanage, string sortField, SortType sortType, PageInfo pageInfo)
         {
             //判断用户管理范围
-            companyId = Common.BLL.Company.Company.GetValidCompanyId(companyId, userRanage);
+            companyId = Company.GetValidCompanyId(companyId, userRanage);
 
             //判断排序字段
             sortField = sortField.ToLower();

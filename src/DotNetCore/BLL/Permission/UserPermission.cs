@@ -264,7 +264,7 @@ namespace TortaVia.NetTrmp.Common.BLL.Permission
         public static bool CanManager(string username, System.Enum permission, string company)
         {
             //过滤非法参数
-            if (string.IsNullOrWhiteSpace(company) || !Common.BLL.Company.Company.IsCompanyID(company))
+            if (string.IsNullOrWhiteSpace(company) || !Company.IsCompanyID(company))
                 return false;
 
             //判断用户有无权限
@@ -313,11 +313,11 @@ namespace TortaVia.NetTrmp.Common.BLL.Permission
         /// </summary>
         /// <param name="company">机构Id</param>
         /// <param name="permession">权限值</param>
-        public static List<PeopleSimple> GetPeopleWithPermission(string company, int permession, PageInfo pageinfo)
+        public static List<Model.PeopleSimple> GetPeopleWithPermission(string company, int permession, PageInfo pageinfo)
         {
             //过滤无效值
-            if (!Common.BLL.Company.Company.IsCompanyID(company))
-                return new List<PeopleSimple>();
+            if (!Company.IsCompanyID(company))
+                return new List<Model.PeopleSimple>();
 
             //检查排序字段
             if (String.IsNullOrWhiteSpace(pageinfo.SortField1))
@@ -327,7 +327,7 @@ namespace TortaVia.NetTrmp.Common.BLL.Permission
 
             var res = dal.GetPeopleWithPermission(company, permession, pageinfo);
             foreach (var item in res)
-                item.CompanyName = Common.BLL.Company.Company.GetCompanyNameByID(item.CompanyId);
+                item.CompanyName = Company.GetCompanyNameByID(item.CompanyId);
             return res;
         }
         /// <summary>
@@ -335,11 +335,11 @@ namespace TortaVia.NetTrmp.Common.BLL.Permission
         /// </summary>
         /// <param name="company">机构Id</param>
         /// <param name="permession">权限值</param>
-        public static List<PeopleSimple> GetPeopleWithOutPermission(string company, int permession, PageInfo pageinfo)
+        public static List<Model.PeopleSimple> GetPeopleWithOutPermission(string company, int permession, PageInfo pageinfo)
         {
             //过滤无效值
-            if (!Common.BLL.Company.Company.IsCompanyID(company))
-                return new List<PeopleSimple>();
+            if (!Company.IsCompanyID(company))
+                return new List<Model.PeopleSimple>();
 
             //检查排序字段
             if (String.IsNullOrWhiteSpace(pageinfo.SortField1))
@@ -349,7 +349,7 @@ namespace TortaVia.NetTrmp.Common.BLL.Permission
 
             var res = dal.GetPeopleWithOutPermission(company, permession, pageinfo);
             foreach (var item in res)
-                item.CompanyName = Common.BLL.Company.Company.GetCompanyNameByID(item.CompanyId);
+                item.CompanyName = Company.GetCompanyNameByID(item.CompanyId);
             return res;
         }
         #endregion  ExtensionMethod

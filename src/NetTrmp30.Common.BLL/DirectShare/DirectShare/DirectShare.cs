@@ -446,13 +446,13 @@ namespace TortaVia.NetTrmp.Common.BLL.DirectShare
 				if (dt == null)
 					return new List<TortaVia.NetTrmp.Common.Model.PeopleSimple>();
 				List<string> usernames = dt.AsEnumerable().Select(a => a.Field<string>("Username")).ToList();
-				List<PeopleSimple> result = People.GetPeopleSimpleList(usernames, true);
+				List<Model.PeopleSimple> result = People.GetPeopleSimpleList(usernames, true);
 
 				xmlPeopeSimpleList = Serializer.XMLSerializer(result);
 				NetTrmpEnvironment.InProcessCache.Insert(CacheKey, xmlPeopeSimpleList);
 			}
 
-			return TortaVia.Utility.HelperClass.Serializer.XMLDeserialize<List<PeopleSimple>>(xmlPeopeSimpleList);
+			return TortaVia.Utility.HelperClass.Serializer.XMLDeserialize<List<Model.PeopleSimple>>(xmlPeopeSimpleList);
 		}
 
 		/// <summary>
@@ -462,7 +462,7 @@ namespace TortaVia.NetTrmp.Common.BLL.DirectShare
 		/// <param name="haveIn">已经存在的人员的用户名集合</param>
 		/// <param name="pageinfo">分布排序配置</param>
 		/// <returns></returns>
-		public static List<PeopleSimple> GetNotInPeopleList(Guid directShareId, List<string> haveIn, PageInfo pageinfo)
+		public static List<Model.PeopleSimple> GetNotInPeopleList(Guid directShareId, List<string> haveIn, PageInfo pageinfo)
 		{
 			return GetNotInPeopleList(directShareId, null, haveIn, pageinfo);
 		}
@@ -475,15 +475,15 @@ namespace TortaVia.NetTrmp.Common.BLL.DirectShare
 		/// <param name="haveIn">已经存在的人员的用户名集合</param>
 		/// <param name="pageinfo">分布排序配置</param>
 		/// <returns></returns>
-		public static List<PeopleSimple> GetNotInPeopleList(Guid directShareId, string company, IEnumerable<string> haveIn, PageInfo pageinfo)
+		public static List<Model.PeopleSimple> GetNotInPeopleList(Guid directShareId, string company, IEnumerable<string> haveIn, PageInfo pageinfo)
 		{
-			List<PeopleSimple> users = GetAllDirectSharePeopleList(directShareId);
+			List<Model.PeopleSimple> users = GetAllDirectSharePeopleList(directShareId);
 			if (!string.IsNullOrWhiteSpace(company))
 			{
 				string companyPrefix = company + ":";
 				users = users.FindAll(a => a.CompanyId == company || a.CompanyId.StartsWith(companyPrefix));
 			}
-			List<PeopleSimple> strs2 = users.FindAll(a => !haveIn.Contains(a.Username));
+			List<Model.PeopleSimple> strs2 = users.FindAll(a => !haveIn.Contains(a.Username));
 			return PeopleSimple.DoPageInfo(strs2, pageinfo);
 		}
 

@@ -1,0 +1,12 @@
+using System;
+
+namespace TortaVia.NetTrmp.Common.Model.Exam
+{
+    /// <summary>
+    /// 考试成绩变动消息
+    /// </summary>
+    public class ExamResultScoreChange
+    {
+        public static readonly Guid MessageTypeId = new Guid("1b0f6c3e-5a47-4d0e-9c59-2f3a8e7d4b61");
+    }
+}
