@@ -199,9 +199,9 @@ namespace TortaVia.NetTrmp.Common.BLL
             {
                 foreach (var item in currentAttaches)
                 {
-                    if (attaches.ContainsKey(item.AttachId))
+                    if (attaches.ContainsKey(item.FId.Value))
                     {
-                        attaches.Remove(item.AttachId);
+                        attaches.Remove(item.FId.Value);
                     }
                     else
                     {

@@ -32,5 +32,31 @@ namespace TortaVia.NetTrmp.Common.Tests
             People.Add(person);
             return person;
         }
+
+        public static int UniqueNumber() => new Random().Next(1000000, int.MaxValue - 1);
+
+        /// <summary>A property of one resource category; createCustomer &lt; 0 shares it with relatedCustomers ("-1" or "|id|").</summary>
+        public static Model.ExtendedProperties AddProperty(int category, int createCustomer, string relatedCustomers, int significance = 0, string creator = null)
+        {
+            var property = new Model.ExtendedProperties
+            {
+                PropertyId = Guid.NewGuid(), PropertyName = Unique("prop"), RelatedResource = "|" + category + "|", Creator = creator,
+                CreateTime = DateTime.Now, SignificanceLevel = significance, RelatedCustomers = relatedCustomers, CreateCustomer = createCustomer
+            };
+            ExtendedProperties.Add(property);
+            return property;
+        }
+
+        /// <summary>A value of the property, under parent (null: a root value), placed after the property's other values.</summary>
+        public static Model.ExtendedPropertyContext AddContext(Guid propertyId, string name, Model.ExtendedPropertyContext parent = null, int createCustomer = -1, string relatedCustomers = "-1")
+        {
+            var context = new Model.ExtendedPropertyContext
+            {
+                ContextId = Guid.NewGuid(), ContextName = name, PropertyId = propertyId, ParentContext = parent?.ContextId ?? Guid.Empty,
+                QueryId = parent == null ? Unique("q") : parent.QueryId + ":" + name, CreateCustomer = createCustomer, RelatedCustomers = relatedCustomers
+            };
+            ExtendedPropertyContext.Add(context, true);
+            return context;
+        }
     }
 }
