@@ -48,3 +48,137 @@ create table People (
     Photo uuid
 );
 create index People_Company on People (Company);
+
+-- issue 8: red-envelope campaigns, login tokens, login log, online sessions
+-- 红包活动申请：Company 为申请人机构ID
+create table PocketApplication (
+    ID uuid primary key,
+    Name varchar(200),
+    ApplyUsername varchar(100),
+    ApplyName varchar(100),
+    Company varchar(200),
+    Reason text,
+    StartTime timestamp not null,
+    EndTime timestamp not null,
+    PeopleStartTime timestamp,
+    PeopleEndTime timestamp,
+    IsRelateActivity integer not null default 0,
+    isPass integer,
+    DeleteSign integer not null default 0,
+    AddTime timestamp not null,
+    Creator varchar(100)
+);
+
+-- 红包口令
+create table ApplyPassword (
+    ID uuid primary key,
+    AppID uuid not null,
+    Password varchar(200),
+    CreateTime timestamp not null,
+    Creator varchar(100),
+    PassUsername varchar(100)
+);
+create index ApplyPassword_AppID on ApplyPassword (AppID);
+
+-- 支付宝绑定：AplipayAccount 存加密后的值
+create table PocketAplipay (
+    Username varchar(100) primary key,
+    Name varchar(100),
+    AplipayAccount varchar(500),
+    DeleteSign integer not null default 0,
+    AddTime timestamp not null,
+    Creator varchar(100)
+);
+
+-- 红包活动指定人员：Company 为人员机构ID
+create table PocketPeople (
+    Id uuid primary key,
+    AppId uuid not null,
+    Username varchar(100),
+    Name varchar(100),
+    Company varchar(200),
+    Integral numeric not null default 0,
+    Price numeric not null default 0,
+    State integer not null default 0,
+    OrderIndex integer not null default 0,
+    Decription text,
+    DeleteSign integer not null default 0,
+    AddTime timestamp not null,
+    Creator varchar(100)
+);
+create index PocketPeople_AppId on PocketPeople (AppId);
+
+-- 红包发放记录
+create table PocketRecord (
+    Id uuid primary key,
+    AppId uuid not null,
+    Username varchar(100),
+    PayDate timestamp not null,
+    OutBizNo varchar(100),
+    PayFundOrderId varchar(100),
+    DeleteSign integer not null default 0,
+    AddTime timestamp not null,
+    Creator varchar(100)
+);
+create index PocketRecord_AppId on PocketRecord (AppId);
+
+-- 红包活动关联的活动
+create table PocketRelateActivity (
+    RelationId uuid primary key,
+    AppId uuid not null,
+    ActivityId uuid not null,
+    ActivityType integer not null,
+    PeriodId uuid,
+    PeriodNum integer,
+    DeleteSign integer not null default 0,
+    AddTime timestamp not null,
+    Creator varchar(100)
+);
+create index PocketRelateActivity_AppId on PocketRelateActivity (AppId);
+
+-- 红包金额档位：StartNum..EndNum 分对应 Price
+create table PocketStrategy (
+    Id uuid primary key,
+    AppId uuid not null,
+    StartNum integer not null,
+    EndNum integer not null,
+    Price numeric not null,
+    PriceName varchar(200),
+    DeleteSign integer not null default 0,
+    AddTime timestamp not null,
+    Creator varchar(100)
+);
+create index PocketStrategy_AppId on PocketStrategy (AppId);
+
+-- 登录令牌：每个用户一个
+create table LoginToken (
+    TokenId uuid primary key,
+    UserID varchar(100) not null,
+    LastTime timestamp not null
+);
+create unique index LoginToken_UserID on LoginToken (UserID);
+
+-- 登录日志：LoginTime、LogoutTime 为时间文本（yyyy-MM-dd HH:mm:ss 时按文本排序即按时间排序）
+create table LoginLog (
+    Auto_ID uuid primary key,
+    Username varchar(100) not null,
+    SystemCode integer not null,
+    LoginTime varchar(50) not null,
+    User_IP varchar(50) not null,
+    LogoutTime varchar(50)
+);
+create index LoginLog_Username on LoginLog (Username);
+
+-- 在线人员：每个用户每个子系统一行，ID 为会话ID
+create table Online (
+    ID varchar(100),
+    Username varchar(100) not null,
+    SystemCode integer not null,
+    LoginTime varchar(50) not null,
+    User_IP varchar(50) not null,
+    Actions text,
+    ActionCategory integer not null default 0,
+    LastTime timestamp not null,
+    primary key (Username, SystemCode)
+);
+create index Online_ID on Online (ID);
