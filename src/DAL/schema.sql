@@ -48,3 +48,37 @@ create table People (
     Photo uuid
 );
 create index People_Company on People (Company);
+
+-- issue 4: people look-ups, user ids, face-check log, mobile prefixes
+create index People_WorkNo on People (WorkNo);
+create index People_IDCard on People (IDCard);
+create index People_Telephone on People (Telephone);
+create index People_Email on People (Email);
+
+-- 帐户与数字用户ID
+create table UserIdRelation (
+    Username varchar(100) primary key,
+    UserId integer not null,
+    DelSign integer not null default 0
+);
+
+-- 人脸验证结果：Photo 为照片字节
+create table FaceAuthorizeResult (
+    ResultId uuid primary key,
+    Username varchar(100),
+    ProjId uuid,
+    ProjType integer not null,
+    ProjName varchar(500),
+    Photo bytea,
+    AuthorizeState integer not null,
+    CreateTime timestamp not null,
+    DeleteSign integer not null default 0
+);
+
+-- 国家或地区手机区号
+create table CountryMobilePrefix (
+    ID integer primary key,
+    Country varchar(100),
+    MobilePrefix varchar(20) not null,
+    Area varchar(100)
+);

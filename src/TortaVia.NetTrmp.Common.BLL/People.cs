@@ -743,7 +743,7 @@ namespace TortaVia.NetTrmp.Common.BLL
         public static List<string> GetAuditedPeopleNames()
         {
             List<string> rtnList = new List<string>();
-            DataTable dt = Search(Audited: "0");
+            DataTable dt = Search(Audited: "1");
             if (dt.Rows.Count > 0)
             {
                 List<TortaVia.NetTrmp.Common.Model.People> l = DataTableToArray(dt).ToList();
