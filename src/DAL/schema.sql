@@ -279,3 +279,13 @@ create table CountryMobilePrefix (
     MobilePrefix varchar(20) not null,
     Area varchar(100)
 );
+
+-- issue 7: formal photos of people
+-- 用户正式照：Photo 为文件服务器上的文件 Guid
+create table PeoplePhoto (
+    ID uuid primary key,
+    Username varchar(100),
+    Photo uuid,
+    AuditState integer
+);
+create index PeoplePhoto_Username on PeoplePhoto (Username);
