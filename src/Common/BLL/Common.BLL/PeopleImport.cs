@@ -405,7 +405,7 @@ namespace TortaVia.NetTrmp.Common.BLL
                         {
                             if (workNosInExcel.ContainsKey(workNo))
                             {
-                                sb.AppendFormat("此行用户工位号与第{0}行重复；", workNosInExcel[workNo]);
+                                sb.AppendFormat("此行用户工位号与第{0}行重复；", workNosInExcel[workNo] + 2);
                             }
                             else
                             {
@@ -1076,7 +1076,7 @@ namespace TortaVia.NetTrmp.Common.BLL
                         {
                             if (identifiesInExcel.ContainsKey(regIdCard))
                             {
-                                sb.AppendFormat("此行用户身份证号与第{0}行重复；", identifiesInExcel[regIdCard]);
+                                sb.AppendFormat("此行用户身份证号与第{0}行重复；", identifiesInExcel[regIdCard] + 2);
                             }
                             else
                             {
