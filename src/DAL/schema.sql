@@ -48,3 +48,46 @@ create table People (
     Photo uuid
 );
 create index People_Company on People (Company);
+
+-- issue 3: 机构附加信息、客户、短链接、高级搜索；机构树按 Parent 查找下级
+create index Company_Parent on Company (Parent);
+
+create table Company_Add (
+    CompanyID varchar(200) primary key,
+    Type integer,
+    Level integer
+);
+
+-- 客户：CustomerCompanyId 为客户对应的机构，ExtendedSettings 为 JSON 设置（键为设置类型的整数值）
+create table Customer (
+    CustomerId integer primary key,
+    CustomerToken varchar(100),
+    CustomerName varchar(200),
+    CustomerAppLogo uuid,
+    CustomerAppName varchar(200),
+    CustomerCopyRight varchar(200),
+    CustomerAppVersion varchar(50),
+    IsSupportGoods integer,
+    IsSupportExposure integer,
+    CustomerCompanyId varchar(200),
+    ExtendedSettings text
+);
+
+create table ShortUrl (
+    ShortKey varchar(20) primary key,
+    RealUrl text not null
+);
+
+-- 高级搜索：DeleteSign = 1 为已删除
+create table AdvancedSearch (
+    Id uuid primary key,
+    Name varchar(200),
+    RouteUrl varchar(500),
+    RouteTitle varchar(200),
+    FilterMode varchar(50),
+    Selections text,
+    Creator varchar(100),
+    CreateTime timestamp not null,
+    DeleteSign integer not null default 0
+);
+create index AdvancedSearch_Creator on AdvancedSearch (Creator, RouteUrl);

@@ -18,6 +18,29 @@ namespace TortaVia.NetTrmp.Common.Tests
             return id;
         }
 
+        /// <summary>A new root company (no parent) with a unique numeric ID.</summary>
+        public static string AddRoot(string name)
+        {
+            var id = new Random().Next(100000000, 999999999).ToString();
+            Company.Add(new Model.Company { ID = id, Name = name, State = 1 });
+            return id;
+        }
+
+        /// <summary>A new customer of companyId, with the next free CustomerId and a unique token.</summary>
+        public static Model.Customer AddCustomer(string companyId, string name = "Customer", string extendedSettings = null)
+        {
+            var customer = new Model.Customer
+            {
+                CustomerId = Customer.GetMaxId() + 1,
+                CustomerToken = Unique("t"),
+                CustomerName = name,
+                CustomerCompanyId = companyId,
+                ExtendedSettings = extendedSettings
+            };
+            Customer.Add(customer);
+            return customer;
+        }
+
         public static Model.People AddPerson(string companyId, string name = "Tester", string username = null)
         {
             var person = new Model.People
