@@ -239,6 +239,16 @@ namespace TortaVia.NetTrmp.Common.DAL
                 return value.ToString();
             return Convert.ChangeType(value, target);
         }
+
+        /// <summary>
+        /// 以模型中与表列同名的属性（自增列除外）插入一行，返回新的自增值
+        /// </summary>
+        public static int InsertIdentity(string table, object model, string identity)
+        {
+            var values = ModelValues(table, model).Where(v => !v.Name.Equals(identity, StringComparison.OrdinalIgnoreCase)).ToList();
+            var sql = $"insert into {table} ({string.Join(", ", values.Select(v => v.Name))}) values ({string.Join(", ", values.Select((v, i) => "@p" + i))}) returning {identity}";
+            return Convert.ToInt32(Scalar(sql, values.Select(v => v.Value).ToArray()));
+        }
     }
 
     /// <summary>
@@ -292,6 +302,22 @@ namespace TortaVia.NetTrmp.Common.DAL
         public Filter Like(string column, string value)
         {
             return value == null ? this : Raw(column + " like {0}", value);
+        }
+
+        /// <summary>
+        /// 机构ID非空时按该机构及其下级机构过滤
+        /// </summary>
+        public Filter Under(string column, string companyId)
+        {
+            return string.IsNullOrEmpty(companyId) ? this : Raw(column + " = {0} or " + column + " like {0} || ':%'", companyId);
+        }
+
+        /// <summary>
+        /// 文本非空时按任一列包含该文本过滤
+        /// </summary>
+        public Filter Contains(string text, params string[] columns)
+        {
+            return string.IsNullOrEmpty(text) ? this : Raw(string.Join(" or ", columns.Select(c => c + " like {0}")), "%" + text + "%");
         }
     }
 }

@@ -1,0 +1,52 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using TortaVia.NetTrmp.Common.IDAL.QuicklyPanel;
+using TortaVia.NetTrmp.Common.Model;
+
+namespace TortaVia.NetTrmp.Common.DAL
+{
+    /// <summary>
+    /// 个人快捷面板数据访问类
+    /// </summary>
+    public class PersonalPanel : IPersonalPanel
+    {
+        public bool Exists(Guid ID)
+        {
+            return Db.Exists("select 1 from PersonalPanel where ID = @p0", ID);
+        }
+
+        public bool Add(Model.QuicklyPanel.PersonalPanel model)
+        {
+            return Db.Insert("PersonalPanel", model);
+        }
+
+        public bool Update(Model.QuicklyPanel.PersonalPanel model)
+        {
+            return Db.Update("PersonalPanel", model, "ID");
+        }
+
+        public bool Delete(Guid ID)
+        {
+            return Db.Execute("delete from PersonalPanel where ID = @p0", ID) > 0;
+        }
+
+        public DataTable Search(Guid? ID, bool IsSearchUsername, string Username, bool IsSearchPanelID, Guid? PanelID,
+            bool IsSearchOrderNum, int? OrderNum, bool IsSearchModuleType, int? ModuleType, PageInfo pageInfo)
+        {
+            var filter = new Filter().Eq("ID", ID).Flag(IsSearchUsername, "Username", Username).Flag(IsSearchPanelID, "PanelID", PanelID)
+                .Flag(IsSearchOrderNum, "OrderNum", OrderNum).Flag(IsSearchModuleType, "ModuleType", ModuleType);
+            return Db.Select("PersonalPanel", filter, pageInfo, "OrderNum, ID");
+        }
+
+        /// <summary>
+        /// 先删除用户在这些模块下的面板，再插入 addData
+        /// </summary>
+        public bool InsertBathInfo(List<Model.QuicklyPanel.PersonalPanel> addData, IEnumerable<int> moudletype, string sCuruserName)
+        {
+            Db.Execute("delete from PersonalPanel where Username = @p0 and ModuleType = any(@p1)", sCuruserName, moudletype.ToArray());
+            return addData.Count(panel => Db.Insert("PersonalPanel", panel)) == addData.Count;
+        }
+    }
+}

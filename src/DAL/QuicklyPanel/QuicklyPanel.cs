@@ -1,0 +1,53 @@
+using System;
+using System.Data;
+using TortaVia.NetTrmp.Common.IDAL.QuicklyPanel;
+using TortaVia.NetTrmp.Common.Model;
+
+namespace TortaVia.NetTrmp.Common.DAL
+{
+    /// <summary>
+    /// 快捷面板数据访问类
+    /// </summary>
+    public class QuicklyPanel : IQuicklyPanel
+    {
+        public bool Exists(Guid PanelID)
+        {
+            return Db.Exists("select 1 from QuicklyPanel where PanelID = @p0", PanelID);
+        }
+
+        public bool Add(Model.QuicklyPanel.QuicklyPanel model)
+        {
+            return Db.Insert("QuicklyPanel", model);
+        }
+
+        public bool Update(Model.QuicklyPanel.QuicklyPanel model)
+        {
+            return Db.Update("QuicklyPanel", model, "PanelID");
+        }
+
+        public bool Delete(Guid PanelID)
+        {
+            return Db.Execute("delete from QuicklyPanel where PanelID = @p0", PanelID) > 0;
+        }
+
+        public DataTable Search(Guid? PanelID,
+            bool IsSearchPanelName, string PanelName,
+            bool IsSearchPhotoPath, string PhotoPath,
+            bool IsSearchHyperLink, string HyperLink,
+            bool IsSearchDefaultShow, int? DefaultShow,
+            bool IsSearchOrderNum, int? OrderNum,
+            bool IsSearchModuleType, int? ModuleType,
+            bool IsSearchPermissionID, string PermissionID,
+            bool IsSearchDelSign, int? DelSign,
+            bool IsSearchAddTime, DateTime? AddTime,
+            PageInfo pageInfo)
+        {
+            var filter = new Filter().Eq("PanelID", PanelID).Flag(IsSearchPanelName, "PanelName", PanelName)
+                .Flag(IsSearchPhotoPath, "PhotoPath", PhotoPath).Flag(IsSearchHyperLink, "HyperLink", HyperLink)
+                .Flag(IsSearchDefaultShow, "DefaultShow", DefaultShow).Flag(IsSearchOrderNum, "OrderNum", OrderNum)
+                .Flag(IsSearchModuleType, "ModuleType", ModuleType).Flag(IsSearchPermissionID, "PermissionID", PermissionID)
+                .Flag(IsSearchDelSign, "DelSign", DelSign).Flag(IsSearchAddTime, "AddTime", AddTime);
+            return Db.Select("QuicklyPanel", filter, pageInfo, "OrderNum, PanelID");
+        }
+    }
+}
