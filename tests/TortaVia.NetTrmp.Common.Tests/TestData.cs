@@ -1,4 +1,8 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using NPOI.XSSF.UserModel;
 using TortaVia.NetTrmp.Common.BLL;
 
 namespace TortaVia.NetTrmp.Common.Tests
@@ -31,6 +35,26 @@ namespace TortaVia.NetTrmp.Common.Tests
             };
             People.Add(person);
             return person;
+        }
+
+        /// <summary>A random int key for tables whose ids the caller chooses (permissions, modules).</summary>
+        public static int UniqueInt() => Random.Shared.Next(1_000_000, int.MaxValue);
+
+        /// <summary>Saves the export as a temporary workbook and reads its cells back as text, header row first.</summary>
+        public static List<string[]> ExportRows(TortaVia.Office.Excel.Export export)
+        {
+            var path = Path.Combine(Path.GetTempPath(), Unique("export") + ".xlsx");
+            export.Save(path);
+            List<string[]> rows;
+            using (var stream = File.OpenRead(path))
+            {
+                var sheet = new XSSFWorkbook(stream).GetSheetAt(0);
+                int width = sheet.GetRow(0).LastCellNum;
+                rows = Enumerable.Range(0, sheet.LastRowNum + 1)
+                    .Select(r => Enumerable.Range(0, width).Select(c => sheet.GetRow(r).GetCell(c)?.StringCellValue ?? "").ToArray()).ToList();
+            }
+            File.Delete(path);
+            return rows;
         }
     }
 }

@@ -69,7 +69,7 @@ namespace TortaVia.NetTrmp.Common.DAL
 
         public DataTable GetHasJobLevelUsers(List<string> users)
         {
-            return Db.Query("select * from JobLevelUser where UserId = any(@p0) and DeleteSign = 0 order by CreateTime", users.ToArray());
+            return Db.Query("select * from JobLevelUser where UserId = any(@p0) and DeleteSign = 0 order by CreateTime", (object)users.ToArray());
         }
     }
 }

@@ -48,7 +48,7 @@ namespace TortaVia.NetTrmp.Common.DAL
         {
             var filter = new Filter().Raw("coalesce(DeleteSign, 0) = 0").Contains(groupName, "GroupName")
                 .Raw("Creator = {0} or exists(select 1 from People p left join PeopleRange r on r.Username = p.Username and r.Flag = 1"
-                    + " where p.Username = {0} and (CompanyId = coalesce(r.CompanyID, p.Company) or CompanyId like coalesce(r.CompanyID, p.Company) || ':%'))", userId);
+                    + " where p.Username = {0} and (UserGroup.CompanyId = coalesce(r.CompanyID, p.Company) or UserGroup.CompanyId like coalesce(r.CompanyID, p.Company) || ':%'))", userId);
             return Db.Select("UserGroup", filter, pageInfo, "GroupName, GroupId");
         }
     }
