@@ -24,6 +24,10 @@ namespace TortaVia.NetTrmp.Common.DAL
             ("Customer", "CustomerCompanyId"),
             ("PocketApplication", "Company"),
             ("PocketPeople", "Company"),
+            ("PeopleRange", "CompanyID"),
+            ("PeopleRange", "ApplyRange"),
+            ("JobLevel", "CompanyId"),
+            ("UserGroup", "CompanyId"),
         };
 
         public bool Exists(string ID)
