@@ -1,4 +1,8 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using NPOI.XSSF.UserModel;
 using TortaVia.NetTrmp.Common.BLL;
 
 namespace TortaVia.NetTrmp.Common.Tests
@@ -16,6 +20,29 @@ namespace TortaVia.NetTrmp.Common.Tests
             var id = parentId + ":" + new Random().Next(100000, 999999);
             Company.Add(new Model.Company { ID = id, Name = name, Parent = parentId, State = 1 });
             return id;
+        }
+
+        /// <summary>A new root company (no parent) with a unique numeric ID.</summary>
+        public static string AddRoot(string name)
+        {
+            var id = new Random().Next(100000000, 999999999).ToString();
+            Company.Add(new Model.Company { ID = id, Name = name, State = 1 });
+            return id;
+        }
+
+        /// <summary>A new customer of companyId, with the next free CustomerId and a unique token.</summary>
+        public static Model.Customer AddCustomer(string companyId, string name = "Customer", string extendedSettings = null)
+        {
+            var customer = new Model.Customer
+            {
+                CustomerId = Customer.GetMaxId() + 1,
+                CustomerToken = Unique("t"),
+                CustomerName = name,
+                CustomerCompanyId = companyId,
+                ExtendedSettings = extendedSettings
+            };
+            Customer.Add(customer);
+            return customer;
         }
 
         public static Model.People AddPerson(string companyId, string name = "Tester", string username = null)
@@ -57,6 +84,23 @@ namespace TortaVia.NetTrmp.Common.Tests
             };
             ExtendedPropertyContext.Add(context, true);
             return context;
+        }
+
+        /// <summary>Saves the export as a temporary workbook and reads its cells back as text, header row first.</summary>
+        public static List<string[]> ExportRows(TortaVia.Office.Excel.Export export)
+        {
+            var path = Path.Combine(Path.GetTempPath(), Unique("export") + ".xlsx");
+            export.Save(path);
+            List<string[]> rows;
+            using (var stream = File.OpenRead(path))
+            {
+                var sheet = new XSSFWorkbook(stream).GetSheetAt(0);
+                int width = sheet.GetRow(0).LastCellNum;
+                rows = Enumerable.Range(0, sheet.LastRowNum + 1)
+                    .Select(r => Enumerable.Range(0, width).Select(c => sheet.GetRow(r).GetCell(c)?.StringCellValue ?? "").ToArray()).ToList();
+            }
+            File.Delete(path);
+            return rows;
         }
     }
 }
