@@ -32,5 +32,16 @@ namespace TortaVia.NetTrmp.Common.Tests
             People.Add(person);
             return person;
         }
+
+        /// <summary>Runs SQL with positional @p0.. arguments, for rows no library class writes (a person's tags).</summary>
+        public static void Sql(string sql, params object[] args)
+        {
+            using var conn = new Npgsql.NpgsqlConnection(System.Environment.GetEnvironmentVariable("NETTRMP_DB"));
+            conn.Open();
+            using var cmd = new Npgsql.NpgsqlCommand(sql, conn);
+            for (int i = 0; i < args.Length; i++)
+                cmd.Parameters.AddWithValue("p" + i, args[i]);
+            cmd.ExecuteNonQuery();
+        }
     }
 }
