@@ -49,6 +49,378 @@ create table People (
 );
 create index People_Company on People (Company);
 
+-- issue 9: 自定义属性、属性取值树、资源与取值的关联、资源附件
+-- RelatedResource 为 | 分隔的资源类别列表；RelatedCustomers 为 '-1'（全部客户）或 |客户Id| 列表；CreateCustomer < 0 为平台创建
+create table ExtendedProperties (
+    PropertyId uuid primary key,
+    PropertyName varchar(200),
+    RelatedResource varchar(500),
+    DeleteSign integer,
+    Creator varchar(100),
+    CreateTime timestamp,
+    UpdateTime timestamp,
+    SignificanceLevel integer,
+    OrderIndex integer,
+    AllowMulti integer,
+    IsMandatory integer,
+    RelatedCustomers text,
+    CreateCustomer integer
+);
+
+-- 属性取值：QueryId 为冒号分隔的层级路径，下级取值以上级 QueryId + ':' 开头；根取值的 ParentContext 为空 Guid
+create table ExtendedPropertyContext (
+    ContextId uuid primary key,
+    ContextName varchar(200),
+    PropertyId uuid,
+    ParentContext uuid,
+    OrderIndex integer,
+    QueryId varchar(500) not null,
+    DirectShare uuid,
+    Creator varchar(100),
+    CreateTime timestamp,
+    UpdateTime timestamp,
+    DeleteSign integer,
+    RelatedCustomers text,
+    CreateCustomer integer
+);
+create index ExtendedPropertyContext_PropertyId on ExtendedPropertyContext (PropertyId);
+
+create table ResourcePropertyContextRelation (
+    RelationId uuid primary key,
+    ResourceCategory integer,
+    ResourceId uuid,
+    PropertyContext uuid not null,
+    PropertyId uuid,
+    Creator varchar(100),
+    CreateTime timestamp,
+    UpdateTime timestamp,
+    DeleteSign integer
+);
+create index ResourcePropertyContextRelation_ResourceId on ResourcePropertyContextRelation (ResourceId);
+
+-- 资源附件：FId 为文件服务器中的文件标识
+create table ResourceAttach (
+    AttachId uuid primary key,
+    AttachFileName varchar(500),
+    ResourceId uuid,
+    ResourceCategory integer,
+    FId uuid not null,
+    OrderIndex integer,
+    Creator varchar(100),
+    CreateTime timestamp,
+    DeleteSign integer
+);
+create index ResourceAttach_ResourceId on ResourceAttach (ResourceId);
+
+-- issue 8: red-envelope campaigns, login tokens, login log, online sessions
+-- 红包活动申请：Company 为申请人机构ID
+create table PocketApplication (
+    ID uuid primary key,
+    Name varchar(200),
+    ApplyUsername varchar(100),
+    ApplyName varchar(100),
+    Company varchar(200),
+    Reason text,
+    StartTime timestamp not null,
+    EndTime timestamp not null,
+    PeopleStartTime timestamp,
+    PeopleEndTime timestamp,
+    IsRelateActivity integer not null default 0,
+    isPass integer,
+    DeleteSign integer not null default 0,
+    AddTime timestamp not null,
+    Creator varchar(100)
+);
+
+-- 红包口令
+create table ApplyPassword (
+    ID uuid primary key,
+    AppID uuid not null,
+    Password varchar(200),
+    CreateTime timestamp not null,
+    Creator varchar(100),
+    PassUsername varchar(100)
+);
+create index ApplyPassword_AppID on ApplyPassword (AppID);
+
+-- 支付宝绑定：AplipayAccount 存加密后的值
+create table PocketAplipay (
+    Username varchar(100) primary key,
+    Name varchar(100),
+    AplipayAccount varchar(500),
+    DeleteSign integer not null default 0,
+    AddTime timestamp not null,
+    Creator varchar(100)
+);
+
+-- 红包活动指定人员：Company 为人员机构ID
+create table PocketPeople (
+    Id uuid primary key,
+    AppId uuid not null,
+    Username varchar(100),
+    Name varchar(100),
+    Company varchar(200),
+    Integral numeric not null default 0,
+    Price numeric not null default 0,
+    State integer not null default 0,
+    OrderIndex integer not null default 0,
+    Decription text,
+    DeleteSign integer not null default 0,
+    AddTime timestamp not null,
+    Creator varchar(100)
+);
+create index PocketPeople_AppId on PocketPeople (AppId);
+
+-- 红包发放记录
+create table PocketRecord (
+    Id uuid primary key,
+    AppId uuid not null,
+    Username varchar(100),
+    PayDate timestamp not null,
+    OutBizNo varchar(100),
+    PayFundOrderId varchar(100),
+    DeleteSign integer not null default 0,
+    AddTime timestamp not null,
+    Creator varchar(100)
+);
+create index PocketRecord_AppId on PocketRecord (AppId);
+
+-- 红包活动关联的活动
+create table PocketRelateActivity (
+    RelationId uuid primary key,
+    AppId uuid not null,
+    ActivityId uuid not null,
+    ActivityType integer not null,
+    PeriodId uuid,
+    PeriodNum integer,
+    DeleteSign integer not null default 0,
+    AddTime timestamp not null,
+    Creator varchar(100)
+);
+create index PocketRelateActivity_AppId on PocketRelateActivity (AppId);
+
+-- 红包金额档位：StartNum..EndNum 分对应 Price
+create table PocketStrategy (
+    Id uuid primary key,
+    AppId uuid not null,
+    StartNum integer not null,
+    EndNum integer not null,
+    Price numeric not null,
+    PriceName varchar(200),
+    DeleteSign integer not null default 0,
+    AddTime timestamp not null,
+    Creator varchar(100)
+);
+create index PocketStrategy_AppId on PocketStrategy (AppId);
+
+-- 登录令牌：每个用户一个
+create table LoginToken (
+    TokenId uuid primary key,
+    UserID varchar(100) not null,
+    LastTime timestamp not null
+);
+create unique index LoginToken_UserID on LoginToken (UserID);
+
+-- 登录日志：LoginTime、LogoutTime 为时间文本（yyyy-MM-dd HH:mm:ss 时按文本排序即按时间排序）
+create table LoginLog (
+    Auto_ID uuid primary key,
+    Username varchar(100) not null,
+    SystemCode integer not null,
+    LoginTime varchar(50) not null,
+    User_IP varchar(50) not null,
+    LogoutTime varchar(50)
+);
+create index LoginLog_Username on LoginLog (Username);
+
+-- 在线人员：每个用户每个子系统一行，ID 为会话ID
+create table Online (
+    ID varchar(100),
+    Username varchar(100) not null,
+    SystemCode integer not null,
+    LoginTime varchar(50) not null,
+    User_IP varchar(50) not null,
+    Actions text,
+    ActionCategory integer not null default 0,
+    LastTime timestamp not null,
+    primary key (Username, SystemCode)
+);
+create index Online_ID on Online (ID);
+
+-- issue 3: 机构附加信息、客户、短链接、高级搜索；机构树按 Parent 查找下级
+create index Company_Parent on Company (Parent);
+
+create table Company_Add (
+    CompanyID varchar(200) primary key,
+    Type integer,
+    Level integer
+);
+
+-- 客户：CustomerCompanyId 为客户对应的机构，ExtendedSettings 为 JSON 设置（键为设置类型的整数值）
+create table Customer (
+    CustomerId integer primary key,
+    CustomerToken varchar(100),
+    CustomerName varchar(200),
+    CustomerAppLogo uuid,
+    CustomerAppName varchar(200),
+    CustomerCopyRight varchar(200),
+    CustomerAppVersion varchar(50),
+    IsSupportGoods integer,
+    IsSupportExposure integer,
+    CustomerCompanyId varchar(200),
+    ExtendedSettings text
+);
+
+create table ShortUrl (
+    ShortKey varchar(20) primary key,
+    RealUrl text not null
+);
+
+-- 高级搜索：DeleteSign = 1 为已删除
+create table AdvancedSearch (
+    Id uuid primary key,
+    Name varchar(200),
+    RouteUrl varchar(500),
+    RouteTitle varchar(200),
+    FilterMode varchar(50),
+    Selections text,
+    Creator varchar(100),
+    CreateTime timestamp not null,
+    DeleteSign integer not null default 0
+);
+create index AdvancedSearch_Creator on AdvancedSearch (Creator, RouteUrl);
+
+-- issue 5: permissions, roles, management ranges, modules and panels, account links, job levels, user groups
+-- 权限定义：ID 即权限枚举值
+create table Permissions (
+    ID integer primary key,
+    MoudleID integer not null,
+    Class varchar(200) not null,
+    ClassOrder integer not null,
+    Description varchar(500) not null,
+    GlobalFlag integer,
+    AuthorizeFlag integer,
+    AuthorizeURL varchar(500)
+);
+
+-- 用户管理范围：CompanyID 管理机构，ApplyRange 应用机构，Flag=1 时生效
+create table PeopleRange (
+    ID serial primary key,
+    Username varchar(100),
+    CompanyID varchar(200),
+    ApplyRange varchar(200),
+    Flag integer
+);
+
+-- 角色：Permissions 为以 | 分隔的权限ID
+create table RoleGroup (
+    RoleID serial primary key,
+    Name varchar(200),
+    AppliedRange varchar(200) not null,
+    Permissions text,
+    Remark text,
+    IsActive integer
+);
+
+create table RoleUser (
+    ID serial primary key,
+    RoleID integer not null,
+    Username varchar(100) not null
+);
+create index RoleUser_Username on RoleUser (Username);
+
+-- 用户权限：RoleID 为空即普通权限，否则经该角色授予
+create table UserPermission (
+    ID serial primary key,
+    Username varchar(100) not null,
+    PermissionID integer not null,
+    RoleID integer
+);
+create index UserPermission_Username on UserPermission (Username);
+
+-- 功能模块：ID 即模块枚举值，Flag=1 为启用
+create table Moudle (
+    ID integer primary key,
+    MoudleName varchar(200) not null,
+    Code varchar(100) not null,
+    Flag integer not null,
+    DefaultPage varchar(500)
+);
+
+create table QuicklyPanel (
+    PanelID uuid primary key,
+    PanelName varchar(200),
+    PhotoPath varchar(500),
+    HyperLink varchar(500),
+    DefaultShow integer,
+    OrderNum integer,
+    ModuleType integer,
+    PermissionID varchar(200),
+    DelSign integer,
+    AddTime timestamp
+);
+
+create table PersonalPanel (
+    ID uuid primary key,
+    Username varchar(100),
+    PanelID uuid,
+    OrderNum integer,
+    ModuleType integer
+);
+
+-- 第三方账户绑定
+create table AccountLink (
+    LinkId uuid primary key,
+    Username varchar(100),
+    LinkType varchar(50),
+    TypeFrom varchar(50),
+    AccountId varchar(200),
+    NickName varchar(200),
+    Photo uuid
+);
+create index AccountLink_Account on AccountLink (LinkType, AccountId);
+
+-- 岗位
+create table JobLevel (
+    ID uuid primary key,
+    LevelName varchar(200),
+    IsActive integer,
+    CompanyId varchar(200),
+    Creator varchar(100),
+    CreateTime timestamp,
+    DeleteSign integer
+);
+
+create table JobLevelUser (
+    RelationId uuid primary key,
+    JobLevelId uuid not null,
+    UserId varchar(100),
+    Creator varchar(100),
+    CreateTime timestamp,
+    DeleteSign integer
+);
+create index JobLevelUser_JobLevelId on JobLevelUser (JobLevelId);
+
+-- 用户组
+create table UserGroup (
+    GroupId uuid primary key,
+    GroupName varchar(200),
+    IsActive integer,
+    CompanyId varchar(200),
+    Creator varchar(100),
+    CreateTime timestamp,
+    DeleteSign integer
+);
+
+create table GroupUser (
+    RelationId uuid primary key,
+    GroupId uuid,
+    UserId varchar(100),
+    Creator varchar(100),
+    CreateTime timestamp,
+    DeleteSign integer
+);
+create index GroupUser_GroupId on GroupUser (GroupId);
+
 -- issue 6: directional shares and their providers, tags, people types, password policy and records, proctor rules, search history
 -- 定向共享：按 (Type, ContentMd5Code) 复用；各类型的定向值存于提供方表，ID 为定向ID
 create table DirectShare (
