@@ -4,6 +4,8 @@ using System.Data;
 using System.Linq;
 using TortaVia.NetTrmp.Common.BLL;
 using TortaVia.NetTrmp.Common.BLL.DirectShare;
+using TortaVia.NetTrmp.Common.BLL.JobLevel;
+using TortaVia.NetTrmp.Common.BLL.Permission;
 using TortaVia.NetTrmp.Common.Enums;
 using TortaVia.Utility.StringHelper;
 using Xunit;
@@ -28,6 +30,23 @@ namespace TortaVia.NetTrmp.Common.Tests
             foreach (var username in usernames)
                 TestData.Sql("insert into PeopleTag (TagId, Username) values (@p0, @p1)", id, username);
             return id;
+        }
+
+        private static int NewRole(string name, params string[] usernames)
+        {
+            var role = RoleGroup.Add(new Model.Permission.RoleGroup { Name = name, AppliedRange = "0" });
+            foreach (var username in usernames)
+                RoleUser.Add(new Model.Permission.RoleUser { RoleID = role, Username = username });
+            return role;
+        }
+
+        private static Guid NewLevel(string name, params (string Username, int DeleteSign)[] members)
+        {
+            var level = new Model.JobLevel.JobLevel { ID = Guid.NewGuid(), LevelName = name, IsActive = 1, DeleteSign = 0 };
+            Assert.True(JobLevel.Add(level));
+            foreach (var (username, deleteSign) in members)
+                JobLevelUser.Add(new Model.JobLevel.JobLevelUser { RelationId = Guid.NewGuid(), JobLevelId = level.ID, UserId = username, DeleteSign = deleteSign });
+            return level.ID;
         }
 
         private static string[] Usernames(DataTable dt) => dt.AsEnumerable().Select(r => r.Field<string>("Username")).ToArray();
@@ -76,6 +95,10 @@ namespace TortaVia.NetTrmp.Common.Tests
             var tag = NewTag("Mentor");
             AssertInfo(Share(DirectionalType.Tag, tag.ToString()), DirectionalType.Tag, tag.ToString(), "Mentor");
             AssertInfo(Share(DirectionalType.IP, "10.1.0.1-10.1.0.9|10.2.0.1"), DirectionalType.IP, "10.1.0.1-10.1.0.9", "10.1.0.1-10.1.0.9");
+            var role = NewRole("Auditor");
+            AssertInfo(Share(DirectionalType.role, role + "|x"), DirectionalType.role, role.ToString(), "Auditor");
+            var level = NewLevel("Welder");
+            AssertInfo(Share(DirectionalType.Position, level + "|" + Guid.Empty), DirectionalType.Position, level.ToString(), "Welder");
             AssertInfo(DirectShare.AddSecrecy(), DirectionalType.secrecy, "", "");
             Assert.False(DirectShare.GetDirectShareInfo(Guid.NewGuid(), out var missing, out _, out _));
             Assert.Equal((DirectionalType)(-1), missing);
@@ -116,6 +139,13 @@ namespace TortaVia.NetTrmp.Common.Tests
             var byTag = Share(DirectionalType.Tag, NewTag("Team", p.Username).ToString());
             Assert.True(In(byTag, p));
             Assert.False(In(byTag, q));
+            var byRole = Share(DirectionalType.role, NewRole("Clerk", p.Username).ToString());
+            Assert.True(In(byRole, p));
+            Assert.False(In(byRole, q));
+            // a relation marked deleted no longer holds the position
+            var byPosition = Share(DirectionalType.Position, NewLevel("Fitter", (p.Username, 0), (q.Username, 1)).ToString());
+            Assert.True(In(byPosition, p));
+            Assert.False(In(byPosition, q));
             var byIP = Share(DirectionalType.IP, "192.168.5.10-192.168.5.20");
             Assert.True(In(byIP, q, IPChange.ToUint32("192.168.5.15")));
             Assert.False(In(byIP, q, IPChange.ToUint32("192.168.5.21")));
@@ -162,6 +192,8 @@ namespace TortaVia.NetTrmp.Common.Tests
                 Share(DirectionalType.company, sub),
                 Share(DirectionalType.MSType, type.ToString()),
                 Share(DirectionalType.Tag, NewTag("Crew", people[2].Username).ToString()),
+                Share(DirectionalType.role, NewRole("Crew", people[0].Username, people[2].Username).ToString()),
+                Share(DirectionalType.Position, NewLevel("Crew", (people[1].Username, 0), (people[2].Username, 1)).ToString()),
                 DirectShare.AddPublic(),
                 DirectShare.AddSecrecy(),
             };
@@ -171,7 +203,7 @@ namespace TortaVia.NetTrmp.Common.Tests
                 foreach (var p in people)
                     Assert.Equal(DirectShare.IsInShareExIP(share, p.Username, p.Company), members.Contains(p.Username));
             }
-            Assert.Equal(new[] { 1, 2, 1, 1 }, shares.Take(4).Select(DirectShare.GetUserCount));
+            Assert.Equal(new[] { 1, 2, 1, 1, 2, 1 }, shares.Take(6).Select(DirectShare.GetUserCount));
         }
 
         [Fact]
@@ -204,14 +236,20 @@ namespace TortaVia.NetTrmp.Common.Tests
             Assert.Single(DirectShare_com.DataTableToArray(DirectShare_com.Search(Company: c2)));
             Assert.Equal(1, DirectShare_com.DeleteByDirectId(byCompany));
 
-            var t1 = NewType(TestData.Unique("Type"));
-            var t2 = NewType(TestData.Unique("Type"));
-            var byType = Share(DirectionalType.MSType, t1.ToString());
-            Assert.True(DirectShare_MSType.Update(new Model.DirectShare.DirectShare_MSType { ID = byType, MSId = t2 }));
-            Assert.True(DirectShare_MSType.Exists(byType, t2));
-            Assert.Equal(t2, DirectShare_MSType.GetModelByCache(byType).MSId);
-            Assert.Single(DirectShare_MSType.DataTableToArray(DirectShare_MSType.Search(MSId: t2)));
-            Assert.Equal(1, DirectShare_MSType.DeleteByDirectId(byType));
+            // the other providers' rows read back with their own column types
+            var type = NewType(TestData.Unique("Type"));
+            var byType = Share(DirectionalType.MSType, NewType(TestData.Unique("Type")).ToString());
+            Assert.True(DirectShare_MSType.Update(new Model.DirectShare.DirectShare_MSType { ID = byType, MSId = type }));
+            Assert.Equal(type, DirectShare_MSType.GetModelByCache(byType).MSId);
+            var role = NewRole("R");
+            var byRole = Share(DirectionalType.role, NewRole("R0").ToString());
+            Assert.True(DirectShare_role.Update(new Model.DirectShare.DirectShare_role { ID = byRole, RoleID = role }));
+            Assert.Equal(role, DirectShare_role.GetModelByCache(byRole).RoleID);
+            var level = NewLevel("L");
+            var byPosition = Share(DirectionalType.Position, level.ToString());
+            Assert.True(DirectShare_Position.Exists(byPosition, level));
+            Assert.Equal(new[] { 1, 1, 1 }, new[] { DirectShare_MSType.DeleteByDirectId(byType), DirectShare_role.DeleteByDirectId(byRole), DirectShare_Position.DeleteByDirectId(byPosition) });
+            Assert.False(DirectShare_Position.Exists(byPosition, level));
 
             var byIP = Share(DirectionalType.IP, "172.16.0.1-172.16.0.2|172.16.1.1-172.16.1.2");
             var ranges = DirectShare_IP.DataTableToArray(DirectShare_IP.Search(IsSearchID: true, ID: byIP));

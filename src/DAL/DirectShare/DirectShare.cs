@@ -72,6 +72,10 @@ namespace TortaVia.NetTrmp.Common.DAL
                     where x.ID = d.ID and ({company} = x.Company or {company} like x.Company || ':%'))
                 or d.Type = {(int)DirectionalType.MSType} and exists (select 1 from DirectShare_MSType x join PeopleMSRelation r on r.MSId = x.MSId
                     where x.ID = d.ID and r.Username = {username})
+                or d.Type = {(int)DirectionalType.Position} and exists (select 1 from DirectShare_Position x join JobLevelUser j on j.JobLevelId = x.PositionId
+                    where x.ID = d.ID and j.UserId = {username} and coalesce(j.DeleteSign, 0) = 0)
+                or d.Type = {(int)DirectionalType.role} and exists (select 1 from DirectShare_role x join RoleUser r on r.RoleID = x.RoleID
+                    where x.ID = d.ID and r.Username = {username})
                 or d.Type = {(int)DirectionalType.IP} and exists (select 1 from DirectShare_IP x where x.ID = d.ID and {ip} between x.IP_nStart and x.IP_nEnd)
                 or d.Type = {(int)DirectionalType.Tag} and exists (select 1 from DirectShare_Tag x join PeopleTag t on t.TagId = x.TagId
                     where x.ID = d.ID and t.Username = {username})))";
