@@ -28,6 +28,9 @@ namespace TortaVia.NetTrmp.Common.DAL
             ("PeopleRange", "ApplyRange"),
             ("JobLevel", "CompanyId"),
             ("UserGroup", "CompanyId"),
+            ("DirectShare_com", "Company"),
+            ("KeyRecord", "CompanyID"),
+            ("Record", "CompnayID"),
         };
 
         public bool Exists(string ID)
