@@ -10,7 +10,7 @@ namespace TortaVia.NetTrmp.Common.DAL
     /// <summary>
     /// 机构数据访问类
     /// </summary>
-    public class Company : ICompany
+    public class Company : KeyedTable<Model.Company, string>, ICompany
     {
         /// <summary>
         /// 保存机构 ID 的 (表, 列)；新增此类列的表在此加一项
@@ -33,24 +33,8 @@ namespace TortaVia.NetTrmp.Common.DAL
             ("Record", "CompnayID"),
         };
 
-        public bool Exists(string ID)
+        public Company() : base("ID")
         {
-            return Db.Exists("select 1 from Company where ID = @p0", ID);
-        }
-
-        public bool Add(Model.Company model)
-        {
-            return Db.Insert("Company", model);
-        }
-
-        public bool Update(Model.Company model)
-        {
-            return Db.Update("Company", model, "ID");
-        }
-
-        public bool Delete(string ID)
-        {
-            return Db.Execute("delete from Company where ID = @p0", ID) > 0;
         }
 
         public List<T> Search<T>(string ID, string Name, string Parent, string UserID, string LinkId, string Description, int? State, int? CompanyType, PageInfo pageInfo) where T : Model.Company, new()

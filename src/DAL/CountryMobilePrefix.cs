@@ -7,26 +7,10 @@ namespace TortaVia.NetTrmp.Common.DAL
     /// <summary>
     /// 国家或地区手机区号数据访问类
     /// </summary>
-    public class CountryMobilePrefix : ICountryMobilePrefix
+    public class CountryMobilePrefix : KeyedTable<Model.CountryMobilePrefix, int>, ICountryMobilePrefix
     {
-        public bool Exists(int ID)
+        public CountryMobilePrefix() : base("ID")
         {
-            return Db.Exists("select 1 from CountryMobilePrefix where ID = @p0", ID);
-        }
-
-        public bool Add(Model.CountryMobilePrefix model)
-        {
-            return Db.Insert("CountryMobilePrefix", model);
-        }
-
-        public bool Update(Model.CountryMobilePrefix model)
-        {
-            return Db.Update("CountryMobilePrefix", model, "ID");
-        }
-
-        public bool Delete(int ID)
-        {
-            return Db.Execute("delete from CountryMobilePrefix where ID = @p0", ID) > 0;
         }
 
         /// <summary>

@@ -8,28 +8,12 @@ namespace TortaVia.NetTrmp.Common.DAL
     /// <summary>
     /// 自定义属性数据访问类
     /// </summary>
-    public class ExtendedProperties : IExtendedProperties
+    public class ExtendedProperties : KeyedTable<Model.ExtendedProperties, Guid>, IExtendedProperties
     {
         private const string WithCreatorName = "(select e.*, p.Name as CreatorName from ExtendedProperties e left join People p on p.Username = e.Creator) e";
 
-        public bool Exists(Guid PropertyId)
+        public ExtendedProperties() : base("PropertyId")
         {
-            return Db.Exists("select 1 from ExtendedProperties where PropertyId = @p0", PropertyId);
-        }
-
-        public bool Add(Model.ExtendedProperties model)
-        {
-            return Db.Insert("ExtendedProperties", model);
-        }
-
-        public bool Update(Model.ExtendedProperties model)
-        {
-            return Db.Update("ExtendedProperties", model, "PropertyId");
-        }
-
-        public bool Delete(Guid PropertyId)
-        {
-            return Db.Execute("delete from ExtendedProperties where PropertyId = @p0", PropertyId) > 0;
         }
 
         public DataTable Search(Guid? PropertyId, bool IsSearchPropertyName, string PropertyName, bool IsSearchRelatedResource, string RelatedResource, bool IsSearchDeleteSign, int? DeleteSign, bool IsSearchCreator, string Creator, bool IsSearchCreateTime, DateTime? CreateTime, bool IsSearchUpdateTime, DateTime? UpdateTime, bool IsSearchSignificanceLevel, int? SignificanceLevel, bool IsSearchOrderIndex, int? OrderIndex, bool IsSearchAllowMulti, int? AllowMulti, bool IsSearchIsMandatory, int? IsMandatory, bool IsSearchRelatedCustomer, int RelatedCustomer, bool IsSearchCreateCustomer, int? CreateCustomer, PageInfo pageInfo)

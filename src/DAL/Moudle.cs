@@ -7,26 +7,10 @@ namespace TortaVia.NetTrmp.Common.DAL
     /// <summary>
     /// 功能模块数据访问类
     /// </summary>
-    public class Moudle : IMoudle
+    public class Moudle : KeyedTable<Model.Moudle, int>, IMoudle
     {
-        public bool Exists(int ID)
+        public Moudle() : base("ID")
         {
-            return Db.Exists("select 1 from Moudle where ID = @p0", ID);
-        }
-
-        public bool Add(Model.Moudle model)
-        {
-            return Db.Insert("Moudle", model);
-        }
-
-        public bool Update(Model.Moudle model)
-        {
-            return Db.Update("Moudle", model, "ID");
-        }
-
-        public bool Delete(int ID)
-        {
-            return Db.Execute("delete from Moudle where ID = @p0", ID) > 0;
         }
 
         public DataTable Search(int? ID, string MoudleName, string Code, int? Flag, bool IsSearchDefaultPage, string DefaultPage, PageInfo pageInfo)

@@ -8,26 +8,10 @@ namespace TortaVia.NetTrmp.Common.DAL
     /// <summary>
     /// 密码修改记录数据访问类
     /// </summary>
-    public class PasswordModifyRecord : IPasswordModifyRecord
+    public class PasswordModifyRecord : KeyedTable<Model.PasswordModifyRecord, Guid>, IPasswordModifyRecord
     {
-        public bool Exists(Guid RecordId)
+        public PasswordModifyRecord() : base("RecordId")
         {
-            return Db.Exists("select 1 from PasswordModifyRecord where RecordId = @p0", RecordId);
-        }
-
-        public bool Add(Model.PasswordModifyRecord model)
-        {
-            return Db.Insert("PasswordModifyRecord", model);
-        }
-
-        public bool Update(Model.PasswordModifyRecord model)
-        {
-            return Db.Update("PasswordModifyRecord", model, "RecordId");
-        }
-
-        public bool Delete(Guid RecordId)
-        {
-            return Db.Execute("delete from PasswordModifyRecord where RecordId = @p0", RecordId) > 0;
         }
 
         public List<T> Search<T>(Guid? RecordId, bool IsSearchUserId, string UserId, DateTime? CreateTime, bool IsSearchCreator, string Creator, int? DelSign, PageInfo pageInfo) where T : Model.PasswordModifyRecord, new()

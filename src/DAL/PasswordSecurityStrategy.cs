@@ -8,26 +8,10 @@ namespace TortaVia.NetTrmp.Common.DAL
     /// <summary>
     /// 密码安全策略数据访问类
     /// </summary>
-    public class PasswordSecurityStrategy : IPasswordSecurityStrategy
+    public class PasswordSecurityStrategy : KeyedTable<Model.PasswordSecurityStrategy, Guid>, IPasswordSecurityStrategy
     {
-        public bool Exists(Guid StrategyId)
+        public PasswordSecurityStrategy() : base("StrategyId")
         {
-            return Db.Exists("select 1 from PasswordSecurityStrategy where StrategyId = @p0", StrategyId);
-        }
-
-        public bool Add(Model.PasswordSecurityStrategy model)
-        {
-            return Db.Insert("PasswordSecurityStrategy", model);
-        }
-
-        public bool Update(Model.PasswordSecurityStrategy model)
-        {
-            return Db.Update("PasswordSecurityStrategy", model, "StrategyId");
-        }
-
-        public bool Delete(Guid StrategyId)
-        {
-            return Db.Execute("delete from PasswordSecurityStrategy where StrategyId = @p0", StrategyId) > 0;
         }
 
         public List<T> Search<T>(Guid? StrategyId, bool IsSearchStrategyTitle, string StrategyTitle, bool IsSearchDirectShare, Guid? DirectShare, int? PwdValidDays, bool IsSearchPwdCharCategories, int? PwdCharCategories, int? PwdCharCategoryCount, int? PwdLength, DateTime? CreateTime, bool IsSearchCreator, string Creator, int? DelSign, PageInfo pageInfo) where T : Model.PasswordSecurityStrategy, new()

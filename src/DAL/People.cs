@@ -10,11 +10,10 @@ namespace TortaVia.NetTrmp.Common.DAL
     /// <summary>
     /// 用户数据访问类
     /// </summary>
-    public class People : IPeople
+    public class People : KeyedTable<Model.People, string>, IPeople
     {
-        public bool Exists(string Username)
+        public People() : base("Username")
         {
-            return Db.Exists("select 1 from People where Username = @p0", Username);
         }
 
         public bool ExistsWorkNo(string userId, string workNo)
@@ -25,21 +24,6 @@ namespace TortaVia.NetTrmp.Common.DAL
         public bool ExistsIDCard(string userId, string idCard)
         {
             return Db.Exists("select 1 from People where IDCard = @p1 and Username <> @p0", userId, idCard);
-        }
-
-        public bool Add(Model.People model)
-        {
-            return Db.Insert("People", model);
-        }
-
-        public bool Update(Model.People model)
-        {
-            return Db.Update("People", model, "Username");
-        }
-
-        public bool Delete(string Username)
-        {
-            return Db.Execute("delete from People where Username = @p0", Username) > 0;
         }
 
         public DataTable Search(string Username, string Name, string Password, bool IsSearchIDCard, string IDCard, string Audited, string Company, bool IsSearchWorkNo, string WorkNo, bool IsSearchWorkType, bool IsWorkTypeNotNull, string WorkType, bool IsSearchDepartment, string Department, bool IsSearchJob, string Job, bool IsSearchEmail, string Email, bool IsSearchTelephone, string Telephone, bool IsSearchDegree, string Degree, bool IsSearchsex, string sex, bool IsSearchJoinTime, DateTime? JoinTime, bool IsSearchBornTime, DateTime? BornTime, DateTime? RegTime, bool IsSearchInfo, string Info, bool IsSearchNation, string Nation, bool IsSearchTrainManageType, int? TrainManageType, bool IsSearchTrainSkillType, int? TrainSkillType, bool IsSearchJobRank, string JobRank, bool IsSearchPositionRank, string PositionRank, bool IsSearchPositionLevel, string PositionLevel, bool IsSearchPositionSequence, string PositionSequence, bool IsSearchSubGroup, string SubGroup, bool IsSearchCompanyAttribute, int? CompanyAttribute, bool IsSearchLaborCategory, int? LaborCategory, bool IsSearchPhoto, Guid? Photo, string searchText, PageInfo pageInfo)

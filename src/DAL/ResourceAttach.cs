@@ -8,26 +8,10 @@ namespace TortaVia.NetTrmp.Common.DAL
     /// <summary>
     /// 资源附件数据访问类
     /// </summary>
-    public class ResourceAttach : IResourceAttach
+    public class ResourceAttach : KeyedTable<Model.ResourceAttach, Guid>, IResourceAttach
     {
-        public bool Exists(Guid AttachId)
+        public ResourceAttach() : base("AttachId")
         {
-            return Db.Exists("select 1 from ResourceAttach where AttachId = @p0", AttachId);
-        }
-
-        public bool Add(Model.ResourceAttach model)
-        {
-            return Db.Insert("ResourceAttach", model);
-        }
-
-        public bool Update(Model.ResourceAttach model)
-        {
-            return Db.Update("ResourceAttach", model, "AttachId");
-        }
-
-        public bool Delete(Guid AttachId)
-        {
-            return Db.Execute("delete from ResourceAttach where AttachId = @p0", AttachId) > 0;
         }
 
         public T[] Search<T>(Guid? AttachId, bool IsSearchAttachFileName, string AttachFileName, bool IsSearchResourceId, Guid? ResourceId, bool IsSearchResourceCategory, int? ResourceCategory, bool IsSearchFId, Guid? FId, bool IsSearchOrderIndex, int? OrderIndex, bool IsSearchCreator, string Creator, DateTime? CreateTime, int? DeleteSign, PageInfo pageInfo) where T : Model.ResourceAttach, new()

@@ -10,26 +10,10 @@ namespace TortaVia.NetTrmp.Common.DAL
     /// <summary>
     /// 资源与属性取值关联数据访问类
     /// </summary>
-    public class ResourcePropertyContextRelation : IResourcePropertyContextRelation
+    public class ResourcePropertyContextRelation : KeyedTable<Model.ResourcePropertyContextRelation, Guid>, IResourcePropertyContextRelation
     {
-        public bool Exists(Guid RelationId)
+        public ResourcePropertyContextRelation() : base("RelationId")
         {
-            return Db.Exists("select 1 from ResourcePropertyContextRelation where RelationId = @p0", RelationId);
-        }
-
-        public bool Add(Model.ResourcePropertyContextRelation model)
-        {
-            return Db.Insert("ResourcePropertyContextRelation", model);
-        }
-
-        public bool Update(Model.ResourcePropertyContextRelation model)
-        {
-            return Db.Update("ResourcePropertyContextRelation", model, "RelationId");
-        }
-
-        public bool Delete(Guid RelationId)
-        {
-            return Db.Execute("delete from ResourcePropertyContextRelation where RelationId = @p0", RelationId) > 0;
         }
 
         public DataTable Search(Guid? RelationId, bool IsSearchResourceCategory, int? ResourceCategory, bool IsSearchResourceId, Guid? ResourceId, bool IsSearchPropertyContext, Guid? PropertyContext, bool IsSearchPropertyId, Guid? PropertyId, bool IsSearchCreator, string Creator, bool IsSearchCreateTime, DateTime? CreateTime, bool IsSearchUpdateTime, DateTime? UpdateTime, bool IsSearchDeleteSign, int? DeleteSign, PageInfo pageInfo)

@@ -7,26 +7,10 @@ namespace TortaVia.NetTrmp.Common.DAL
     /// <summary>
     /// 帐户与数字用户ID对应关系数据访问类
     /// </summary>
-    public class UserIdRelation : IUserIdRelation
+    public class UserIdRelation : KeyedTable<Model.UserIdRelation, string>, IUserIdRelation
     {
-        public bool Exists(string Username)
+        public UserIdRelation() : base("Username")
         {
-            return Db.Exists("select 1 from UserIdRelation where Username = @p0", Username);
-        }
-
-        public bool Add(Model.UserIdRelation model)
-        {
-            return Db.Insert("UserIdRelation", model);
-        }
-
-        public bool Update(Model.UserIdRelation model)
-        {
-            return Db.Update("UserIdRelation", model, "Username");
-        }
-
-        public bool Delete(string Username)
-        {
-            return Db.Execute("delete from UserIdRelation where Username = @p0", Username) > 0;
         }
 
         public T[] Search<T>(string Username, int? UserId, int? DelSign, PageInfo pageInfo) where T : Model.UserIdRelation, new()

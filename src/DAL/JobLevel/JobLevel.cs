@@ -9,26 +9,10 @@ namespace TortaVia.NetTrmp.Common.DAL
     /// <summary>
     /// 岗位数据访问类
     /// </summary>
-    public class JobLevel : IJobLevel
+    public class JobLevel : KeyedTable<Model.JobLevel.JobLevel, Guid>, IJobLevel
     {
-        public bool Exists(Guid ID)
+        public JobLevel() : base("ID")
         {
-            return Db.Exists("select 1 from JobLevel where ID = @p0", ID);
-        }
-
-        public bool Add(Model.JobLevel.JobLevel model)
-        {
-            return Db.Insert("JobLevel", model);
-        }
-
-        public bool Update(Model.JobLevel.JobLevel model)
-        {
-            return Db.Update("JobLevel", model, "ID");
-        }
-
-        public bool Delete(Guid ID)
-        {
-            return Db.Execute("delete from JobLevel where ID = @p0", ID) > 0;
         }
 
         public List<T> Search<T>(Guid? ID, string LevelName, int? IsActive, string CompanyId, string Creator, DateTime? CreateTime,

@@ -7,28 +7,12 @@ namespace TortaVia.NetTrmp.Common.DAL
     /// <summary>
     /// 权限定义数据访问类
     /// </summary>
-    public class Permissions : IPermissions
+    public class Permissions : KeyedTable<Model.Permission.Permissions, int>, IPermissions
     {
         private const string DefaultOrder = "MoudleID, ClassOrder, ID";
 
-        public bool Exists(int ID)
+        public Permissions() : base("ID")
         {
-            return Db.Exists("select 1 from Permissions where ID = @p0", ID);
-        }
-
-        public bool Add(Model.Permission.Permissions model)
-        {
-            return Db.Insert("Permissions", model);
-        }
-
-        public bool Update(Model.Permission.Permissions model)
-        {
-            return Db.Update("Permissions", model, "ID");
-        }
-
-        public bool Delete(int ID)
-        {
-            return Db.Execute("delete from Permissions where ID = @p0", ID) > 0;
         }
 
         public DataTable Search(int? ID, int? MoudleID, string Class, int? ClassOrder, string Description,

@@ -10,26 +10,10 @@ namespace TortaVia.NetTrmp.Common.DAL
     /// <summary>
     /// 个人快捷面板数据访问类
     /// </summary>
-    public class PersonalPanel : IPersonalPanel
+    public class PersonalPanel : KeyedTable<Model.QuicklyPanel.PersonalPanel, Guid>, IPersonalPanel
     {
-        public bool Exists(Guid ID)
+        public PersonalPanel() : base("ID")
         {
-            return Db.Exists("select 1 from PersonalPanel where ID = @p0", ID);
-        }
-
-        public bool Add(Model.QuicklyPanel.PersonalPanel model)
-        {
-            return Db.Insert("PersonalPanel", model);
-        }
-
-        public bool Update(Model.QuicklyPanel.PersonalPanel model)
-        {
-            return Db.Update("PersonalPanel", model, "ID");
-        }
-
-        public bool Delete(Guid ID)
-        {
-            return Db.Execute("delete from PersonalPanel where ID = @p0", ID) > 0;
         }
 
         public DataTable Search(Guid? ID, bool IsSearchUsername, string Username, bool IsSearchPanelID, Guid? PanelID,

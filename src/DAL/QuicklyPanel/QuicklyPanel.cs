@@ -8,26 +8,10 @@ namespace TortaVia.NetTrmp.Common.DAL
     /// <summary>
     /// 快捷面板数据访问类
     /// </summary>
-    public class QuicklyPanel : IQuicklyPanel
+    public class QuicklyPanel : KeyedTable<Model.QuicklyPanel.QuicklyPanel, Guid>, IQuicklyPanel
     {
-        public bool Exists(Guid PanelID)
+        public QuicklyPanel() : base("PanelID")
         {
-            return Db.Exists("select 1 from QuicklyPanel where PanelID = @p0", PanelID);
-        }
-
-        public bool Add(Model.QuicklyPanel.QuicklyPanel model)
-        {
-            return Db.Insert("QuicklyPanel", model);
-        }
-
-        public bool Update(Model.QuicklyPanel.QuicklyPanel model)
-        {
-            return Db.Update("QuicklyPanel", model, "PanelID");
-        }
-
-        public bool Delete(Guid PanelID)
-        {
-            return Db.Execute("delete from QuicklyPanel where PanelID = @p0", PanelID) > 0;
         }
 
         public DataTable Search(Guid? PanelID,

@@ -8,26 +8,10 @@ namespace TortaVia.NetTrmp.Common.DAL
     /// <summary>
     /// 用户组数据访问类
     /// </summary>
-    public class UserGroup : IUserGroup
+    public class UserGroup : KeyedTable<Model.UserGroup.UserGroup, Guid>, IUserGroup
     {
-        public bool Exists(Guid GroupId)
+        public UserGroup() : base("GroupId")
         {
-            return Db.Exists("select 1 from UserGroup where GroupId = @p0", GroupId);
-        }
-
-        public bool Add(Model.UserGroup.UserGroup model)
-        {
-            return Db.Insert("UserGroup", model);
-        }
-
-        public bool Update(Model.UserGroup.UserGroup model)
-        {
-            return Db.Update("UserGroup", model, "GroupId");
-        }
-
-        public bool Delete(Guid GroupId)
-        {
-            return Db.Execute("delete from UserGroup where GroupId = @p0", GroupId) > 0;
         }
 
         public DataTable Search(Guid? GroupId, bool IsSearchGroupName, string GroupName, bool IsSearchIsActive, int? IsActive,
