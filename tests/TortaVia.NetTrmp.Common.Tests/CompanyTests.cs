@@ -1,8 +1,6 @@
 using System;
 using System.Data;
-using System.IO;
 using System.Linq;
-using NPOI.XSSF.UserModel;
 using TortaVia.NetTrmp.Common.BLL;
 using TortaVia.NetTrmp.Common.Enums;
 using Xunit;
@@ -199,16 +197,8 @@ namespace TortaVia.NetTrmp.Common.Tests
             var root = TestData.AddRoot("Group");
             Add(root + ":1", "Beta", userId: "b");
             Add(root + ":2", "Alpha", state: 0, userId: "a");
-            var path = Path.Combine(Path.GetTempPath(), TestData.Unique("companies") + ".xlsx");
-            Assert.True(new CompanyExport(root, "", "name", SortType.Asc).Save(path));
-            using (var workbook = new XSSFWorkbook(path))
-            {
-                var sheet = workbook.GetSheetAt(0);
-                var cells = Enumerable.Range(0, 3).Select(r => string.Join("|", sheet.GetRow(r).Cells.Select(c => c.StringCellValue)));
-                Assert.Equal(new[] { "机构名称|机构编码|用户ID|状态", $"Alpha|{root}:2|a|0", $"Beta|{root}:1|b|1" }, cells);
-                Assert.Equal(2, sheet.LastRowNum);
-            }
-            File.Delete(path);
+            var rows = TestData.ExportRows(new CompanyExport(root, "", "name", SortType.Asc));
+            Assert.Equal(new[] { "机构名称|机构编码|用户ID|状态", $"Alpha|{root}:2|a|0", $"Beta|{root}:1|b|1" }, rows.Select(r => string.Join("|", r)));
         }
     }
 }

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using NPOI.XSSF.UserModel;
 using TortaVia.NetTrmp.Common.BLL;
 using TortaVia.NetTrmp.Common.BLL.JobLevel;
 using TortaVia.Utility.EnDeCryption;
@@ -13,22 +11,6 @@ namespace TortaVia.NetTrmp.Common.Tests
     public class PeopleImportTests
     {
         private static readonly string[] Headers = { "用户名", "密码", "姓名", "是否审核", "机构编码" };
-
-        private static string Workbook(string[] headers, params string[][] rows)
-        {
-            var path = Path.Combine(Path.GetTempPath(), TestData.Unique("people") + ".xlsx");
-            using var workbook = new XSSFWorkbook();
-            var sheet = workbook.CreateSheet();
-            foreach (var (cells, r) in rows.Prepend(headers).Select((cells, r) => (cells, r)))
-            {
-                var row = sheet.CreateRow(r);
-                for (int c = 0; c < cells.Length; c++)
-                    row.CreateCell(c).SetCellValue(cells[c]);
-            }
-            using var stream = File.Create(path);
-            workbook.Write(stream, false);
-            return path;
-        }
 
         [Fact]
         public void ImportAddsNewPeopleAndOverridesOnlyListedProperties()
@@ -44,7 +26,7 @@ namespace TortaVia.NetTrmp.Common.Tests
             var skill = TestData.Unique("skill");
             PeopleManageSkill.Add(new Model.PeopleManageSkill { TypeName = skill, ManageSkillType = 1 });
             var username = TestData.Unique("n");
-            var excel = Workbook(Headers.Concat(new[] { "职务", "职务级别", "人员类型", "技能" }).ToArray(),
+            var excel = TestData.Workbook(Headers.Concat(new[] { "职务", "职务级别", "人员类型", "技能" }).ToArray(),
                 new[] { username, "secret1", "New", "是", "", "Welder", level.LevelName, type.MSText, skill },
                 new[] { existing.Username, "x", "New name", "0", "", "New job", "", "", "" });
 
@@ -69,7 +51,7 @@ namespace TortaVia.NetTrmp.Common.Tests
             var range = TestData.AddCompany("Plant");
             var stranger = TestData.AddPerson(TestData.AddCompany("Other"));
             string username = TestData.Unique("n"), workNo = TestData.Unique("w"), idCard = "110" + TestData.UniqueNumber().ToString("D15");
-            var excel = Workbook(Headers.Concat(new[] { "工位号", "身份证号", "职务级别" }).ToArray(),
+            var excel = TestData.Workbook(Headers.Concat(new[] { "工位号", "身份证号", "职务级别" }).ToArray(),
                 new[] { username, "secret1", "A", "1", range, workNo, idCard, "" },
                 new[] { username, "secret1", "B", "1", range, workNo, idCard, "" },
                 new[] { "", "", "", "", "", "", "", "" },
@@ -95,7 +77,7 @@ namespace TortaVia.NetTrmp.Common.Tests
             var range = TestData.AddCompany("Plant");
             var listed = TestData.AddPerson(range);
             var missing = TestData.AddPerson(range);
-            var excel = Workbook(Headers, new[] { listed.Username, "", "", "", "" });
+            var excel = TestData.Workbook(Headers, new[] { listed.Username, "", "", "", "" });
 
             Assert.True(new PeopleImport(excel, "admin", range, range, false, true, new List<string>()).Run());
             Assert.Equal(("1", "0"), (People.GetModel(listed.Username).Audited, People.GetModel(missing.Username).Audited));

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using NPOI.XSSF.UserModel;
 using TortaVia.NetTrmp.Common.BLL.RedPocket;
 using TortaVia.Utility.EnDeCryption;
 using Xunit;
@@ -159,27 +158,11 @@ namespace TortaVia.NetTrmp.Common.Tests
             var company = TestData.AddCompany("Pocket");
             var li = TestData.AddPerson(company, "Li");
             var wang = TestData.AddPerson(company, "Wang");
-            var path = Path.Combine(Path.GetTempPath(), TestData.Unique("pocket") + ".xlsx");
-            string[][] cells =
-            {
-                new[] { "用户名", "姓名", "分数", "红包金额" },
+            var path = TestData.Workbook(new[] { "用户名", "姓名", "分数", "红包金额" },
                 new[] { li.Username, "Li", "95.5", "8.8" },
                 new[] { wang.Username, "Wang", "abc", "5" },
                 new[] { "", "", "", "" },
-                new[] { " ", "", "", "" },
-            };
-            using (var workbook = new XSSFWorkbook())
-            {
-                var sheet = workbook.CreateSheet();
-                for (int r = 0; r < cells.Length; r++)
-                {
-                    var row = sheet.CreateRow(r);
-                    for (int c = 0; c < 4; c++)
-                        row.CreateCell(c).SetCellValue(cells[r][c]);
-                }
-                using var file = File.Create(path);
-                workbook.Write(file);
-            }
+                new[] { " ", "", "", "" });
 
             var import = new PocketPeopleImport { OpenFilePath = path };
             Assert.False(import.Run());

@@ -86,6 +86,23 @@ namespace TortaVia.NetTrmp.Common.Tests
             return context;
         }
 
+        /// <summary>Writes a temporary xlsx workbook of text cells: the header row, then the rows.</summary>
+        public static string Workbook(string[] headers, params string[][] rows)
+        {
+            var path = Path.Combine(Path.GetTempPath(), Unique("sheet") + ".xlsx");
+            using var workbook = new XSSFWorkbook();
+            var sheet = workbook.CreateSheet();
+            foreach (var (cells, r) in rows.Prepend(headers).Select((cells, r) => (cells, r)))
+            {
+                var row = sheet.CreateRow(r);
+                for (int c = 0; c < cells.Length; c++)
+                    row.CreateCell(c).SetCellValue(cells[c]);
+            }
+            using var stream = File.Create(path);
+            workbook.Write(stream, false);
+            return path;
+        }
+
         /// <summary>Saves the export as a temporary workbook and reads its cells back as text, header row first.</summary>
         public static List<string[]> ExportRows(TortaVia.Office.Excel.Export export)
         {
