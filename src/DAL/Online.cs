@@ -52,9 +52,7 @@ namespace TortaVia.NetTrmp.Common.DAL
         /// </summary>
         public DataTable Search(string companyId, string userText, DateTime minLoginTime, DateTime maxLoginTime, DateTime minLastOperateTime, DateTime maxLastOperateTime, string ipRange, PageInfo pageInfo, params SystemCode[] codelist)
         {
-            var filter = new Filter();
-            if (!string.IsNullOrEmpty(companyId))
-                filter.Raw("p.Company = {0} or p.Company like {0} || ':%'", companyId);
+            var filter = new Filter().Under("p.Company", companyId);
             if (!string.IsNullOrEmpty(userText))
                 filter.Raw("o.Username like {0} or p.Name like {0}", "%" + userText + "%");
             if (minLoginTime != DateTime.MinValue)
