@@ -7,7 +7,7 @@ namespace TortaVia.NetTrmp.Common.Model
     /// </summary>
     public class PageInfo
     {
-        public bool IsPage { get; set; }
+        public bool IsPage { get; set; } = true;
         public bool IsSelectTop { get; set; }
         public int CurrentPageIndex { get; set; }
         public int PageSize { get; set; }

@@ -1,5 +1,7 @@
+using System;
 using System.IO;
 using System.Linq;
+using Newtonsoft.Json;
 using TortaVia.NetTrmp.Common.BLL.Exam;
 using TortaVia.NetTrmp.Environment;
 using Xunit;
@@ -13,9 +15,11 @@ namespace TortaVia.NetTrmp.Common.Tests
         {
             var folder = Path.Combine(NetTrmpEnvironment.MessageQueue.Folder, Model.Exam.ExamResultScoreChange.MessageTypeId.ToString());
             var before = Directory.Exists(folder) ? Directory.GetFiles(folder, "*.json") : new string[0];
-            ExamResultScoreChange.SendScoreChange(new Model.Exam.ExamResultScoreChange());
+            var change = new Model.Exam.ExamResultScoreChange { ProjID = Guid.NewGuid(), Username = "alice", Score = 87.5 };
+            ExamResultScoreChange.SendScoreChange(change);
             // other test runs may share the default folder: look for a file that was not there before
-            Assert.NotEmpty(Directory.GetFiles(folder, "*.json").Except(before));
+            var sent = JsonConvert.DeserializeObject<Model.Exam.ExamResultScoreChange>(File.ReadAllText(Directory.GetFiles(folder, "*.json").Except(before).Single()));
+            Assert.Equal((change.ProjID, "alice", 87.5), (sent.ProjID, sent.Username, sent.Score));
         }
     }
 }

@@ -57,9 +57,9 @@ namespace TortaVia.NetTrmp.Common.Tests
             Assert.Equal(new[] { 1, 1, 3, 2 }, users.Values);
             Assert.Equal(4, JobLevelUser.AddUser(level, "admin", company, alice));
 
-            var found = JobLevelUser.GetJobLevelUsers(level, company, "Bo", "0", new PageInfo());
+            var found = JobLevelUser.GetJobLevelUsers(level, company, "Bo", "0", new PageInfo { IsPage = false });
             Assert.Equal(new[] { (bob, "Bob", "Shift") }, found.AsEnumerable().Select(r => ((string)r["UserId"], (string)r["UserName"], (string)r["CompanyName"])));
-            JobLevelUser.GetJobLevelUsers(level, 1, out int total);
+            Assert.Single(JobLevelUser.GetJobLevelUsers(level, 1, out int total).Rows);
             Assert.Equal(2, total);
             var rows = TestData.ExportRows(new JobLevelUserExport(level, company, null, "UserName", SortType.Desc));
             Assert.Equal(new[] { "用户名", "姓名", "性别", "所属机构" }, rows[0]);

@@ -69,6 +69,11 @@ namespace TortaVia.NetTrmp.Common.Tests
             Assert.Equal(new[] { "", "此行[3]用户名与第2行重复；此行用户工位号与第2行重复；此行用户身份证号与第2行重复；",
                 "用户名格式有误；目标机构不在您管辖范围内；密码应当为6到20位的字符串；是否审核列的值应当为“是/否”或“1/0”；库中未找到该职务级别",
                 "用户不在您管辖范围内；" }, import.AnalysisResults.Select(a => a.ErrorMessage));
+
+            var noAudit = new PeopleImport(TestData.Workbook(Headers.Where(h => h != "是否审核").ToArray(), new[] { username, "secret1", "A", range }),
+                "admin", range, range, true, false, new List<string>());
+            Assert.False(noAudit.Run());
+            Assert.Contains(noAudit.Errors, e => e.ShowMessage == "缺少列 [是否审核]");
         }
 
         [Fact]

@@ -34,9 +34,9 @@ namespace TortaVia.NetTrmp.Common.Tests
         public void DoPageInfoTopAndUnpagedForms()
         {
             Assert.Equal(4, People().DoPageInfo(null).Count);
-            var top = new PageInfo { SortField1 = "CompanyId", SortType1 = SortType.Desc, SortField2 = "Username", SortType2 = SortType.Asc, IsSelectTop = true, PageSize = 2 };
+            var top = new PageInfo { SortField1 = "CompanyId", SortType1 = SortType.Desc, SortField2 = "Username", SortType2 = SortType.Asc, IsPage = false, IsSelectTop = true, PageSize = 2 };
             Assert.Equal(new[] { "a", "d" }, People().DoPageInfo(top).Select(p => p.Username));
-            var all = new PageInfo { SortField1 = "Username", SortType1 = SortType.Desc };
+            var all = new PageInfo { IsPage = false, SortField1 = "Username", SortType1 = SortType.Desc };
             Assert.Equal(new[] { "d", "c", "b", "a" }, People().DoPageInfo(all).Select(p => p.Username));
         }
     }

@@ -76,12 +76,12 @@ namespace TortaVia.NetTrmp.Common.Tests
             Assert.Equal(apply, PeopleRange.GetApplyRange(manager.Username));
             Assert.Equal(apply, PeopleRange.GetModel(manager.Username).ApplyRange);
 
-            var assigned = PeopleRange.GetManagerRange(company, null, null, null, 1, "0", "name", SortType.Asc, new PageInfo());
+            var assigned = PeopleRange.GetManagerRange(company, null, null, null, 1, "0", "name", SortType.Asc, new PageInfo { IsPage = false });
             Assert.Equal(new object[] { manager.Username }, assigned.AsEnumerable().Select(r => r["Username"]));
             Assert.Equal("Branch", assigned.Rows[0]["CompanyName"]);
-            var unassigned = PeopleRange.GetManagerRange(company, null, null, null, 0, "0", "bad", SortType.Asc, new PageInfo());
+            var unassigned = PeopleRange.GetManagerRange(company, null, null, null, 0, "0", "bad", SortType.Asc, new PageInfo { IsPage = false });
             Assert.Equal(new object[] { heir.Username, plain.Username }, unassigned.AsEnumerable().Select(r => r["Username"]));
-            Assert.Single(PeopleRange.GetManagerRange(company, null, null, "Pla", -1, "0", "username", SortType.Desc, new PageInfo()).Rows);
+            Assert.Single(PeopleRange.GetManagerRange(company, null, null, "Pla", -1, "0", "username", SortType.Desc, new PageInfo { IsPage = false }).Rows);
 
             Assert.Equal(1, PeopleRange.TransferRange(manager.Username, heir.Username));
             Assert.Equal(sub, PeopleRange.GetRange(manager.Username));
@@ -138,9 +138,9 @@ namespace TortaVia.NetTrmp.Common.Tests
 
             Assert.Equal(roleId, (int)RoleUser.GetUserRoles(alice.Username).Rows[0]["RoleID"]);
             RoleUser.GetRoleUsers(roleId, -1, out int all);
-            RoleUser.GetRoleUsers(roleId, 1, out int paged);
+            Assert.Single(RoleUser.GetRoleUsers(roleId, 1, out int paged).Rows);
             Assert.Equal(new[] { 2, 2 }, new[] { all, paged });
-            var found = RoleUser.GetRoleUsers(roleId, company, "Bo", "0", "companyname", SortType.Asc, new PageInfo());
+            var found = RoleUser.GetRoleUsers(roleId, company, "Bo", "0", "companyname", SortType.Asc, new PageInfo { IsPage = false });
             Assert.Equal(new object[] { bob.Username }, found.AsEnumerable().Select(r => r["Username"]));
 
             var rows = TestData.ExportRows(new RoleUserExport(roleId, company, null, "name", SortType.Desc));
@@ -238,11 +238,11 @@ namespace TortaVia.NetTrmp.Common.Tests
             UserPermission.DeleteCachePermission(manager.Username);
             Assert.Contains(later, UserPermission.GetUserPermissions(manager.Username));
 
-            var with = UserPermission.GetPeopleWithPermission(company, perm, new PageInfo());
+            var with = UserPermission.GetPeopleWithPermission(company, perm, new PageInfo { IsPage = false });
             Assert.Equal(new[] { (manager.Username, "Manager", "Checks") }, with.Select(p => (p.Username, p.Realname, p.CompanyName)));
-            var without = UserPermission.GetPeopleWithOutPermission(company, perm, new PageInfo { SortField1 = "Realname" });
+            var without = UserPermission.GetPeopleWithOutPermission(company, perm, new PageInfo { IsPage = false, SortField1 = "Realname" });
             Assert.Equal(new[] { (clerk.Username, "Unit") }, without.Select(p => (p.Username, p.CompanyName)));
-            Assert.Empty(UserPermission.GetPeopleWithPermission("none", perm, new PageInfo()));
+            Assert.Empty(UserPermission.GetPeopleWithPermission("none", perm, new PageInfo { IsPage = false }));
         }
 
         [Fact]

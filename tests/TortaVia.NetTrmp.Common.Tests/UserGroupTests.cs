@@ -30,11 +30,11 @@ namespace TortaVia.NetTrmp.Common.Tests
             var tag = TestData.Unique("g");
             Guid inSub = AddGroup(tag + " a", TestData.AddCompany("Sub", company)), ownFar = AddGroup(tag + " b", far, manager);
             Guid otherFar = AddGroup(tag + " c", far), deleted = AddGroup(tag + " d", company, manager, 1);
-            var manageable = UserGroup.GetManageableGroups(manager, tag, "bad", SortType.Desc, new PageInfo());
+            var manageable = UserGroup.GetManageableGroups(manager, tag, "bad", SortType.Desc, new PageInfo { IsPage = false });
             Assert.Equal(new object[] { ownFar, inSub }, manageable.AsEnumerable().Select(r => r["GroupId"]));
             var ranged = TestData.AddPerson(company).Username;
             BLL.Permission.PeopleRange.Add(new Model.Permission.PeopleRange { Username = ranged, CompanyID = far, Flag = 1 });
-            manageable = UserGroup.GetManageableGroups(ranged, tag, "groupname", SortType.Asc, new PageInfo());
+            manageable = UserGroup.GetManageableGroups(ranged, tag, "groupname", SortType.Asc, new PageInfo { IsPage = false });
             Assert.Equal(new object[] { ownFar, otherFar }, manageable.AsEnumerable().Select(r => r["GroupId"]));
 
             Assert.True(UserGroup.Exists(otherFar));
@@ -61,11 +61,12 @@ namespace TortaVia.NetTrmp.Common.Tests
             Assert.Equal(new[] { 1, 1, 3, 2 }, users.Values);
             Assert.Equal(4, GroupUser.AddUser(group, "admin", company, alice));
 
-            var found = GroupUser.GetGroupUsers(group, company, "Ali", "0", "sex", SortType.Asc, new PageInfo());
+            var found = GroupUser.GetGroupUsers(group, company, "Ali", "0", "sex", SortType.Asc, new PageInfo { IsPage = false });
             Assert.Equal(new[] { (alice, "Alice", "Club") }, found.AsEnumerable().Select(r => ((string)r["UserId"], (string)r["UserName"], (string)r["CompanyName"])));
             var all = GroupUser.GetGroupUsers(group, 0, out int total);
             Assert.Equal(new object[] { alice, bob }, all.AsEnumerable().Select(r => r["UserId"]));
             Assert.Equal(2, total);
+            Assert.Single(GroupUser.GetGroupUsers(group, 1, out total).Rows);
             var rows = TestData.ExportRows(new GroupUserExport(group, company, null, "companyname", SortType.Desc));
             Assert.Equal(new[] { "用户名", "姓名", "性别", "所属机构" }, rows[0]);
             Assert.Equal(new[] { new[] { bob, "Bob", "", "Team" }, new[] { alice, "Alice", "", "Club" } }, rows.Skip(1));

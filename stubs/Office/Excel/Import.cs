@@ -11,7 +11,7 @@ namespace TortaVia.Office.Excel
     /// <summary>
     /// Base of an import from a workbook (xls or xlsx): <see cref="Run"/> reads the first sheet of
     /// <see cref="OpenFilePath"/> into <see cref="DataInExcel"/> (first row = headers, every cell as text), then calls
-    /// <see cref="CheckData"/>, and <see cref="SavaData"/> when the check passes. Problems are listed in <see cref="Errors"/>.
+    /// <see cref="CheckData"/>, and <see cref="SavaData"/> when the check passes. Problems, and what either of them throws, are listed in <see cref="Errors"/>.
     /// </summary>
     public abstract class Import
     {
@@ -46,7 +46,15 @@ namespace TortaVia.Office.Excel
                 Errors.Add(new ErrorInfo { ErrorCode = -1, IntValue = -2, ShowMessage = "无法读取Excel文件：" + ex.Message });
                 return false;
             }
-            return CheckData() && SavaData();
+            try
+            {
+                return CheckData() && SavaData();
+            }
+            catch (Exception ex)
+            {
+                Errors.Add(new ErrorInfo { ErrorCode = -1, IntValue = -2, ShowMessage = ex.Message });
+                return false;
+            }
         }
 
         /// <summary>
