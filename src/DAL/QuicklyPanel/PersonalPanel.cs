@@ -29,7 +29,7 @@ namespace TortaVia.NetTrmp.Common.DAL
         /// </summary>
         public bool InsertBathInfo(List<Model.QuicklyPanel.PersonalPanel> addData, IEnumerable<int> moudletype, string sCuruserName)
         {
-            Db.Execute("delete from PersonalPanel where Username = @p0 and ModuleType = any(@p1)", sCuruserName, moudletype.ToArray());
+            Db.Execute("delete from PersonalPanel where Username = @p0 and (ModuleType = any(@p1) or ModuleType is null)", sCuruserName, moudletype.ToArray());
             return addData.Count(panel => Db.Insert("PersonalPanel", panel)) == addData.Count;
         }
     }

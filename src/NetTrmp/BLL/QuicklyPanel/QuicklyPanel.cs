@@ -182,7 +182,7 @@ namespace TortaVia.NetTrmp.Common.BLL.QuicklyPanel
 
         public static List<TortaVia.NetTrmp.Common.Model.QuicklyPanel.QuicklyPanel> GetALLQuicklyPanel(IEnumerable<int> iModuleType, bool onlydefaultshow = true)
         {
-            return GetALLQuicklyPanel().FindAll(panel => (!onlydefaultshow || panel.DefaultShow ==1) &&  iModuleType.Contains(panel.ModuleType.Value));
+            return GetALLQuicklyPanel().FindAll(panel => (!onlydefaultshow || panel.DefaultShow ==1) &&  (panel.ModuleType == null || iModuleType.Contains(panel.ModuleType.Value)));
         }
     }
 }
