@@ -73,7 +73,7 @@ namespace TortaVia.NetTrmp.Common.BLL.RedPocket
             foreach (ImportPeopleModel pe in peopleinexcel)
             {
                 string username = pe.Username;
-                if (pe.Name != People.GetModel(username).Name)
+                if (pe.Name != People.GetModel(username)?.Name)
                 {
                     Errors.Add(new ErrorInfo { ErrorCode = -1, IntValue = index1, ShowMessage = string.Format("列“{0}”人员姓名与用户名无法对应", index1 + 1) });
                 }

@@ -158,20 +158,23 @@ namespace TortaVia.NetTrmp.Common.Tests
             var company = TestData.AddCompany("Pocket");
             var li = TestData.AddPerson(company, "Li");
             var wang = TestData.AddPerson(company, "Wang");
+            var ghost = TestData.Unique("ghost");
             var path = TestData.Workbook(new[] { "用户名", "姓名", "分数", "红包金额" },
                 new[] { li.Username, "Li", "95.5", "8.8" },
                 new[] { wang.Username, "Wang", "abc", "5" },
+                new[] { ghost, "Ghost", "60", "1" },
                 new[] { "", "", "", "" },
                 new[] { " ", "", "", "" });
 
             var import = new PocketPeopleImport { OpenFilePath = path };
             Assert.False(import.Run());
-            Assert.Equal(new[] { li.Username, wang.Username }, import.peopleinexcel.Select(p => p.Username));
+            Assert.Equal(new[] { li.Username, wang.Username, ghost }, import.peopleinexcel.Select(p => p.Username));
             Assert.Equal(95.5, import.peopleinexcel[0].Integral);
             Assert.Equal(8.8, import.peopleinexcel[0].Price);
-            var error = Assert.Single(import.Errors);
-            Assert.Equal(1, error.IntValue);
-            Assert.Contains("分数", error.ShowMessage);
+            Assert.Equal(new[] { 1, 3 }, import.Errors.Select(e => e.IntValue));
+            Assert.Contains("分数", import.Errors[0].ShowMessage);
+            // a username the system doesn't know is reported as not matching the name
+            Assert.Equal("列“4”人员姓名与用户名无法对应", import.Errors[1].ShowMessage);
             File.Delete(path);
         }
     }
