@@ -33,6 +33,16 @@ namespace TortaVia.NetTrmp.Common.Tests
             Assert.Equal(new[] { "a" }, Monitor.ConvertMonitor("isTrue", project, proctor.Username, 1, scores).Select(t => t.Item1));
             Assert.Empty(Monitor.ConvertMonitor("isTrue", project, proctor.Username, 2, scores));
             Assert.Equal(2, Monitor.ConvertMonitor("isFalse", project, proctor.Username, 1, scores).Count);
+            // a score counts once, when its company is one of the share's or below one, not when its id only contains one
+            var desk = TestData.AddCompany("Desk", east);
+            Assert.True(Monitor.Add(new Model.Monitor.Monitor
+            {
+                MonitorID = Guid.NewGuid(), ProjID = project, Username = proctor.Username, ModelID = 3, DelSign = 0,
+                Directional = DirectShareTests.Share(DirectionalType.company, east + "|" + desk)
+            }));
+            scores.Add(Tuple.Create("c", "C", desk + ":01", "Desk", 1, 70.0));
+            scores.Add(Tuple.Create("d", "D", east + "9", "Lookalike", 1, 60.0));
+            Assert.Equal(new[] { "a", "c" }, Monitor.ConvertMonitor("isTrue", project, proctor.Username, 3, scores).Select(t => t.Item1));
 
             rule.ModelID = 2;
             rule.Editor = "admin";

@@ -126,10 +126,7 @@ namespace TortaVia.NetTrmp.Common.BLL.Monitor
                     string companyName;
                     DirectShare.DirectShare.GetDirectShareInfo(monitor.Directional, out directionalType, out companyId, out companyName);
                     string[] arrCompanyIds = companyId.Split('|');
-                    foreach (var item in arrCompanyIds)
-                    {
-                        newList.AddRange(list.Where(a => a.Item3.Contains(item)).ToList());
-                    }
+                    newList.AddRange(list.Where(a => arrCompanyIds.Any(item => a.Item3 == item || a.Item3.StartsWith(item + ":"))).ToList());
                 }
                 return newList;
             }
