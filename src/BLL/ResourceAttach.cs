@@ -178,6 +178,7 @@ namespace TortaVia.NetTrmp.Common.BLL
         }
         public static int DeleteByResourceId(Guid resourceId)
         {
+            NetTrmpEnvironment.InProcessCache.Remove("ResourceAttachModelFId-" + resourceId);
             int count = 0;
             var attaches = GetResourceAttaches(resourceId);
             if (attaches != null && attaches.Count > 0)
@@ -194,6 +195,7 @@ namespace TortaVia.NetTrmp.Common.BLL
         }
         public static void SaveResourceAttaches(Guid resourceId, int resourceCategory, Dictionary<Guid, string> attaches, string manager)
         {
+            NetTrmpEnvironment.InProcessCache.Remove("ResourceAttachModelFId-" + resourceId);
             var currentAttaches = GetResourceAttaches(resourceId);
             if (currentAttaches != null && currentAttaches.Count > 0)
             {

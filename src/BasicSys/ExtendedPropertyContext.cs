@@ -45,6 +45,7 @@ namespace TortaVia.NetTrmp.Common.BLL
             if (model != null)
             {
                 ClearCachedPropertyContexts(model.PropertyId);
+                NetTrmpEnvironment.InProcessCache.Remove("ExtendedPropertyContextModel-" + model.ContextId);
             }
             return dal.Update(model);
         }
@@ -59,6 +60,7 @@ namespace TortaVia.NetTrmp.Common.BLL
             if (context != null)
             {
                 ClearCachedPropertyContexts(context.PropertyId);
+                NetTrmpEnvironment.InProcessCache.Remove("ExtendedPropertyContextModel-" + context.ContextId);
                 return dal.Delete(context.ContextId);
             }
             return false;
@@ -276,8 +278,11 @@ namespace TortaVia.NetTrmp.Common.BLL
 
         public static void ClearCachedPropertyContexts(Guid propertyId)
         {
-            string cacheKey = string.Format("cached-extended-property-contexts-{0}", propertyId);
-            NetTrmp.Environment.NetTrmpEnvironment.InProcessCache.Remove(cacheKey);
+            foreach (int customerId in Customer.GetCachedCustomers().Select(item => item.CustomerId).Append(-1))
+            {
+                string cacheKey = string.Format("cached-extended-property-contexts-{0}-{1}", propertyId, customerId);
+                NetTrmp.Environment.NetTrmpEnvironment.InProcessCache.Remove(cacheKey);
+            }
         }
 
         public static List<Guid> GetRelatedContextIds(int customerId, Enums.ResourceCategory resourceCategory, List<Guid> contextIds)

@@ -38,11 +38,13 @@ namespace TortaVia.NetTrmp.Common.Tests
             Assert.True(ExtendedPropertyContext.Move(propertyId, root.ContextId, 1, 3));
             Assert.Equal(new[] { root2.ContextId, child.ContextId, grandChild.ContextId, root.ContextId }, Order(propertyId));
 
+            Assert.Equal("B", ExtendedPropertyContext.GetNameById(root2.ContextId));
             root2.ContextName = "B2";
             Assert.True(ExtendedPropertyContext.Update(root2));
-            Assert.Equal("B2", ExtendedPropertyContext.GetModel(root2.ContextId).ContextName);
+            Assert.Equal("B2", ExtendedPropertyContext.GetNameById(root2.ContextId));
             Assert.True(ExtendedPropertyContext.Delete(root2.ContextId));
             Assert.False(ExtendedPropertyContext.Exists(root2.ContextId));
+            Assert.Equal("", ExtendedPropertyContext.GetNameById(root2.ContextId));
         }
 
         [Fact]
@@ -61,13 +63,16 @@ namespace TortaVia.NetTrmp.Common.Tests
 
             var visible = ExtendedPropertyContext.GetExtendedPropertyContexts(customer, propertyId).Select(c => c.ContextId);
             Assert.Equal(new[] { shared.ContextId, sharedChild.ContextId, own.ContextId }, visible);
-            Assert.Equal(5, ExtendedPropertyContext.GetExtendedPropertyContexts(-1, propertyId).Length);
+            Assert.Equal(5, ExtendedPropertyContext.GetCachedPropertyContexts(-1, propertyId).Length);
             Assert.Equal(visible, ExtendedPropertyContext.GetCachedPropertyContexts(customer, propertyId).Select(c => c.ContextId));
 
             var chosen = new List<Guid> { shared.ContextId, foreign.ContextId, listedElsewhere.ContextId };
             var expected = new[] { sharedChild.ContextId, shared.ContextId };
             Assert.Equal(expected, ExtendedPropertyContext.GetRelatedContextIds(customer, propertyId, chosen));
             Assert.Equal(expected, ExtendedPropertyContext.GetRelatedContextIds(customer, (Enums.ResourceCategory)Category, chosen));
+            // adding a value refreshes the cached list
+            TestData.AddContext(propertyId, "N");
+            Assert.Equal(6, ExtendedPropertyContext.GetCachedPropertyContexts(-1, propertyId).Length);
         }
     }
 }

@@ -36,7 +36,7 @@ namespace TortaVia.NetTrmp.Common.Tests
             // a second photo replaces the first in the same record; a refused upload changes nothing
             var other = Guid.NewGuid();
             Assert.True(PeoplePhoto.SetUserPhoto(username, other));
-            Assert.Equal(other, PeoplePhoto.GetModel(username).Photo);
+            Assert.Equal(other, PeoplePhoto.GetPhotoByUsername(username));
             Assert.Single(PeoplePhoto.Search(IsSearchUsername: true, Username: username).Rows);
             Assert.False(PeoplePhoto.SetUserPhoto(server.Url + "missing/", "token", "me.png", folder, username, "admin", "0"));
             Assert.Equal(other, PeoplePhoto.GetModel(username).Photo);
@@ -64,7 +64,9 @@ namespace TortaVia.NetTrmp.Common.Tests
             Assert.True(PeoplePhoto.Delete(id, username, 2));
             Assert.False(PeoplePhoto.Exists(username));
             Assert.True(PeoplePhoto.SetUserPhoto(username, photo));
+            Assert.Equal(photo, PeoplePhoto.GetPhotoByUsername(username));
             Assert.True(PeoplePhoto.ClearUserPhoto(username));
+            Assert.Null(PeoplePhoto.GetPhotoByUsername(username));
             Assert.False(PeoplePhoto.ClearUserPhoto(username));
             Assert.False(PeoplePhoto.Exists(username));
         }

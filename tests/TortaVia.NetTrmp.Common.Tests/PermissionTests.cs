@@ -92,6 +92,10 @@ namespace TortaVia.NetTrmp.Common.Tests
             Assert.Equal(sub, PeopleRange.GetApplyRange(heir.Username));
             Assert.True(PeopleRange.Delete(range.ID));
             Assert.False(PeopleRange.Exists(range.ID));
+            var plainRange = PeopleRange.Add(new Model.Permission.PeopleRange { Username = plain.Username, CompanyID = sub, Flag = 1 });
+            Assert.Equal(sub, PeopleRange.GetRange(plain.Username));
+            Assert.True(PeopleRange.Delete(plainRange));
+            Assert.Equal(company, PeopleRange.GetRange(plain.Username));
         }
 
         [Fact]

@@ -16,6 +16,7 @@ namespace TortaVia.NetTrmp.Common.Tests
             ResourceAttach.SaveResourceAttaches(resource, 1, new Dictionary<Guid, string> { { f1, "a.doc" }, { f2, "b.doc" } }, "admin");
             var first = ResourceAttach.GetResourceAttaches(resource);
             Assert.Equal(new Guid?[] { f1, f2 }, first.Select(a => a.FId));
+            Assert.Equal(f1, ResourceAttach.GetFileIdByResourceId(resource));
 
             ResourceAttach.SaveResourceAttaches(resource, 1, new Dictionary<Guid, string> { { f3, "c.doc" }, { f2, "b.doc" } }, "admin");
             var second = ResourceAttach.GetResourceAttaches(resource);
@@ -27,6 +28,7 @@ namespace TortaVia.NetTrmp.Common.Tests
             Assert.Equal(Guid.Empty, ResourceAttach.GetFileIdByResourceId(Guid.NewGuid()));
             Assert.Equal(2, ResourceAttach.DeleteByResourceId(resource));
             Assert.Empty(ResourceAttach.GetResourceAttaches(resource));
+            Assert.Equal(Guid.Empty, ResourceAttach.GetFileIdByResourceId(resource));
         }
 
         [Fact]

@@ -29,11 +29,13 @@ namespace TortaVia.NetTrmp.Common.BLL
 
         public static bool Update(Company_Add model)
         {
+            NetTrmpEnvironment.InProcessCache.Remove($"Company_AddModel-{model.CompanyID}");
             return dal.Update(model);
         }
 
         public static bool Delete(string CompanyID)
         {
+            NetTrmpEnvironment.InProcessCache.Remove($"Company_AddModel-{CompanyID}");
             return dal.Delete(CompanyID);
         }
 

@@ -64,6 +64,7 @@ namespace TortaVia.NetTrmp.Common.BLL
         /// </summary>
         public static bool ClearUserPhoto(string userId)
         {
+            NetTrmpEnvironment.InProcessCache.Remove("PeoplePhotoModel-" + userId);
             return dal.ClearUserPhoto(userId);
         }
         #endregion  基本方法
@@ -173,6 +174,7 @@ namespace TortaVia.NetTrmp.Common.BLL
         /// <returns>成功或失败</returns>
         public static bool SetUserPhoto(string userId, Guid photoId)
         {
+            NetTrmpEnvironment.InProcessCache.Remove("PeoplePhotoModel-" + userId);
             Model.PeoplePhoto model = GetModel(userId);
             if (model != null)
             {

@@ -47,6 +47,7 @@ namespace TortaVia.NetTrmp.Common.BLL.Permission
         /// </summary>
         public static bool Delete(int ID)
         {
+            DeleteCache(GetModel(ID)?.Username);
             return dal.Delete(ID);
         }
 
