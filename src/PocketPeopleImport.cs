@@ -80,7 +80,7 @@ namespace TortaVia.NetTrmp.Common.BLL.RedPocket
                 index1++;
 
             }
-            return ls.Count == 0;
+            return Errors.Count == 0;
         }
         private void PeopleArrangement()
         {

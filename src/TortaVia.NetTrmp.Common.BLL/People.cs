@@ -108,6 +108,8 @@ namespace TortaVia.NetTrmp.Common.BLL
                 }
             }
             
+            // the work number the user may be cached under
+            string oldWorkNo = GetModel(model.Username)?.WorkNo;
             // update model to database
             bool isUpdated = dal.Update(model);
 
@@ -125,6 +127,9 @@ namespace TortaVia.NetTrmp.Common.BLL
 
             // remove user in cache
             NetTrmpEnvironment.InProcessCache?.Remove($"PeopleModel-{model.Username}");
+            NetTrmpEnvironment.InProcessCache?.Remove($"PeopleModelUsernameOrWorkNo-{model.Username}");
+            NetTrmpEnvironment.InProcessCache?.Remove($"PeopleModelUsernameOrWorkNo-{oldWorkNo}");
+            NetTrmpEnvironment.InProcessCache?.Remove($"PeopleModelUsernameOrWorkNo-{model.WorkNo}");
             return isUpdated;
         }
 
@@ -137,6 +142,8 @@ namespace TortaVia.NetTrmp.Common.BLL
 
             // remove user in cache
             NetTrmpEnvironment.InProcessCache?.Remove($"PeopleModel-{Username}");
+            NetTrmpEnvironment.InProcessCache?.Remove($"PeopleModelUsernameOrWorkNo-{Username}");
+            NetTrmpEnvironment.InProcessCache?.Remove($"PeopleModelUsernameOrWorkNo-{GetModel(Username)?.WorkNo}");
             return dal.Delete(Username);
         }
 

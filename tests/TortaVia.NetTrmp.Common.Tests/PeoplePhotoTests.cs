@@ -78,6 +78,7 @@ namespace TortaVia.NetTrmp.Common.Tests
             var range = TestData.AddCompany("Plant");
             var inside = TestData.AddPerson(TestData.AddCompany("Shop", range));
             var outside = TestData.AddPerson(TestData.AddCompany("Other"));
+            var broken = TestData.AddPerson(range);
             var unknown = TestData.Unique("nobody");
             var webRoot = NewFolder();
             var archive = Path.Combine(webRoot, "photos.zip");
@@ -89,6 +90,8 @@ namespace TortaVia.NetTrmp.Common.Tests
                         image.SaveAsPng(entry);
                 using (var writer = new StreamWriter(zip.CreateEntry("readme.txt").Open()))
                     writer.Write("photos");
+                using (var writer = new StreamWriter(zip.CreateEntry(broken.Username + ".png").Open()))
+                    writer.Write("not a picture");
             }
             var verifyCalls = 0;
             var import = new PeoplePhotoImport(archive, webRoot, "admin", range, true, server.Url, (id, r) => { verifyCalls++; return id + r; });
@@ -100,7 +103,7 @@ namespace TortaVia.NetTrmp.Common.Tests
             Assert.True(import.StartTime > DateTime.MinValue && import.CompleteTime >= import.StartTime);
             Assert.Equal("清理工作完成！", import.CurrentState);
             Assert.False(File.Exists(archive));
-            Assert.Equal(2, verifyCalls);
+            Assert.Equal(3, verifyCalls);
 
             var formal = PeoplePhoto.GetModel(inside.Username).Photo.Value;
             var portrait = People.GetModel(inside.Username).Photo.Value;
@@ -108,14 +111,16 @@ namespace TortaVia.NetTrmp.Common.Tests
             Assert.Equal(server.ReadFile(formal), server.ReadFile(portrait));
             using (var thumbnail = Image.Load(server.ReadFile(formal)))
                 Assert.Equal((300, 300), (thumbnail.Width, thumbnail.Height));
-            Assert.False(PeoplePhoto.Exists(outside.Username));
+            Assert.False(PeoplePhoto.Exists(outside.Username) || PeoplePhoto.Exists(broken.Username));
             Assert.Null(People.GetModel(outside.Username).Photo);
 
             var messages = import.NewMessages;
             Assert.Contains($"图片[{outside.Username}.jpg]所关联的人员不在您的管辖范围内！", messages);
             Assert.Contains($"图片[{unknown}.png]所关联的人员在系统中不存在！", messages);
             Assert.Contains("图片[readme.txt]不是有效的图片", messages);
-            Assert.Contains("导入照片完成，成功导入1个，失败3个", messages);
+            // a photo that cannot be imported is reported and the others still are
+            Assert.Contains(messages, m => m.StartsWith($"图片[{broken.Username}.png]导入出错"));
+            Assert.Contains("导入照片完成，成功导入1个，失败4个", messages);
             Assert.Empty(import.NewMessages);
             Assert.Equal(messages, import.AllMessages);
         }

@@ -59,9 +59,11 @@ namespace TortaVia.NetTrmp.Common.Tests
             Assert.True(People.Update(model));
             var cached = People.GetModelByCache(p.Username);
             Assert.Equal(("Li Ming", idCard, model.Photo), (cached.Name, cached.IDCard, cached.Photo));
+            Assert.Equal("Li Ming", People.GetModelFromUsernameOrWorkNo(workNo).Name);
             Assert.True(People.Delete(p.Username));
             Assert.False(People.Exists(p.Username));
             Assert.Null(People.GetModelByCache(p.Username));
+            Assert.Null(People.GetModelFromUsernameOrWorkNo(workNo));
             Assert.Null(People.GetPeopleByEmail(email));
             Assert.Empty(People.GetPeoplesByCompany(company));
         }

@@ -175,6 +175,9 @@ namespace TortaVia.NetTrmp.Common.Tests
             Assert.Contains("分数", import.Errors[0].ShowMessage);
             // a username the system doesn't know is reported as not matching the name
             Assert.Equal("列“4”人员姓名与用户名无法对应", import.Errors[1].ShowMessage);
+            // a sheet whose only fault is a name that does not match its username fails the check
+            var mismatch = new PocketPeopleImport { OpenFilePath = TestData.Workbook(new[] { "用户名", "姓名", "分数", "红包金额" }, new[] { li.Username, "Wang", "90", "1" }) };
+            Assert.False(mismatch.Run());
             File.Delete(path);
         }
     }

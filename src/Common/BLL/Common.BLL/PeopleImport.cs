@@ -34,6 +34,10 @@ namespace TortaVia.NetTrmp.Common.BLL
         /// 要覆盖的用户属性
         /// </summary>
         private List<string> _propertiesToOverride;
+        /// <summary>
+        /// 人员保存后要写入的职务级别关系
+        /// </summary>
+        private Dictionary<string, Action> _jobLevelRelations = new Dictionary<string, Action>();
 
         /// <summary>
         /// 解析结果
@@ -104,7 +108,12 @@ namespace TortaVia.NetTrmp.Common.BLL
                             IntValue = -2,
                             ShowMessage = "缺少列 [" + colomnName + "]",
                         });
+                        ret = false;
                     }
+                }
+                if (!ret)
+                {
+                    return ret;
                 }
                 bool hasCompanyAttribute = dt.Columns.Contains("机构属性");
                 bool hasWorkNo = dt.Columns.Contains("工位号");
@@ -513,29 +522,33 @@ namespace TortaVia.NetTrmp.Common.BLL
                                         var jlevels = Common.BLL.JobLevel.JobLevel.Search<Model.JobLevel.JobLevel>(id, jrName, null, null, null, null, orderby, null);
                                         if(jlevels != null && jlevels.Count > 0)
                                         {
-                                            DataTable existRelTab = Common.BLL.JobLevel.JobLevelUser.GetHasJobLevelUsers(new List<string> { p.Username });
-                                            if(existRelTab != null && existRelTab.Rows.Count > 0)
+                                            //保存人员后再写入职务级别关系
+                                            _jobLevelRelations[p.Username] = () =>
                                             {
-                                                orderby = 0;
-                                                id = Guid.Parse(existRelTab.Rows[0]["JobLevelId"].ToString());
-                                                jrName = p.Username;
-                                                var oldRelation = Common.BLL.JobLevel.JobLevelUser.Search<Model.JobLevel.JobLevelUser>(null, id, jrName, null, null, orderby, null).First();
-                                                oldRelation.JobLevelId = jlevels.First().ID;
-
-                                                Common.BLL.JobLevel.JobLevelUser.Update(oldRelation);
-                                            }
-                                            else
-                                            {
-                                                Common.BLL.JobLevel.JobLevelUser.Add(new Model.JobLevel.JobLevelUser
+                                                DataTable existRelTab = Common.BLL.JobLevel.JobLevelUser.GetHasJobLevelUsers(new List<string> { p.Username });
+                                                if(existRelTab != null && existRelTab.Rows.Count > 0)
                                                 {
-                                                    UserId = p.Username,
-                                                    JobLevelId = jlevels.First().ID,
-                                                    RelationId = Guid.NewGuid(),
-                                                    CreateTime = DateTime.Now,
-                                                    Creator = _managerId,
-                                                    DeleteSign = 0
-                                                });
-                                            }
+                                                    orderby = 0;
+                                                    id = Guid.Parse(existRelTab.Rows[0]["JobLevelId"].ToString());
+                                                    jrName = p.Username;
+                                                    var oldRelation = Common.BLL.JobLevel.JobLevelUser.Search<Model.JobLevel.JobLevelUser>(null, id, jrName, null, null, orderby, null).First();
+                                                    oldRelation.JobLevelId = jlevels.First().ID;
+
+                                                    Common.BLL.JobLevel.JobLevelUser.Update(oldRelation);
+                                                }
+                                                else
+                                                {
+                                                    Common.BLL.JobLevel.JobLevelUser.Add(new Model.JobLevel.JobLevelUser
+                                                    {
+                                                        UserId = p.Username,
+                                                        JobLevelId = jlevels.First().ID,
+                                                        RelationId = Guid.NewGuid(),
+                                                        CreateTime = DateTime.Now,
+                                                        Creator = _managerId,
+                                                        DeleteSign = 0
+                                                    });
+                                                }
+                                            };
 
                                         }
                                         else
@@ -561,29 +574,33 @@ namespace TortaVia.NetTrmp.Common.BLL
                                     var jlevels = Common.BLL.JobLevel.JobLevel.Search<Model.JobLevel.JobLevel>(id, jrName, null, null, null, null, orderby, null);
                                     if (jlevels != null && jlevels.Count > 0)
                                     {
-                                        DataTable existRelTab = Common.BLL.JobLevel.JobLevelUser.GetHasJobLevelUsers(new List<string> { p.Username });
-                                        if (existRelTab != null && existRelTab.Rows.Count > 0)
+                                        //保存人员后再写入职务级别关系
+                                        _jobLevelRelations[p.Username] = () =>
                                         {
-                                            orderby = 0;
-                                            id = Guid.Parse(existRelTab.Rows[0]["JobLevelId"].ToString());
-                                            jrName = p.Username;
-                                            var oldRelation = Common.BLL.JobLevel.JobLevelUser.Search<Model.JobLevel.JobLevelUser>(null, id, jrName, null, null, orderby, null).First();
-                                            oldRelation.JobLevelId = jlevels.First().ID;
-
-                                            Common.BLL.JobLevel.JobLevelUser.Update(oldRelation);
-                                        }
-                                        else
-                                        {
-                                            Common.BLL.JobLevel.JobLevelUser.Add(new Model.JobLevel.JobLevelUser
+                                            DataTable existRelTab = Common.BLL.JobLevel.JobLevelUser.GetHasJobLevelUsers(new List<string> { p.Username });
+                                            if (existRelTab != null && existRelTab.Rows.Count > 0)
                                             {
-                                                UserId = p.Username,
-                                                JobLevelId = jlevels.First().ID,
-                                                RelationId = Guid.NewGuid(),
-                                                CreateTime = DateTime.Now,
-                                                Creator = _managerId,
-                                                DeleteSign = 0
-                                            });
-                                        }
+                                                orderby = 0;
+                                                id = Guid.Parse(existRelTab.Rows[0]["JobLevelId"].ToString());
+                                                jrName = p.Username;
+                                                var oldRelation = Common.BLL.JobLevel.JobLevelUser.Search<Model.JobLevel.JobLevelUser>(null, id, jrName, null, null, orderby, null).First();
+                                                oldRelation.JobLevelId = jlevels.First().ID;
+
+                                                Common.BLL.JobLevel.JobLevelUser.Update(oldRelation);
+                                            }
+                                            else
+                                            {
+                                                Common.BLL.JobLevel.JobLevelUser.Add(new Model.JobLevel.JobLevelUser
+                                                {
+                                                    UserId = p.Username,
+                                                    JobLevelId = jlevels.First().ID,
+                                                    RelationId = Guid.NewGuid(),
+                                                    CreateTime = DateTime.Now,
+                                                    Creator = _managerId,
+                                                    DeleteSign = 0
+                                                });
+                                            }
+                                        };
 
                                     }
                                     else
@@ -884,7 +901,7 @@ namespace TortaVia.NetTrmp.Common.BLL
                         }
                         else
                         {
-                            if (sex.Length > 9)
+                            if (sex.Length == 0 && dr["性别"].ToString().Trim().Length > 0)
                             {
                                 sb.Append("性别只允许为“男/女”；");
                             }
@@ -1221,6 +1238,11 @@ namespace TortaVia.NetTrmp.Common.BLL
                                 if (People.Update(analysisResult.User))
                                 {
                                     peopleSaved.Add(analysisResult.User);
+                                    //职务级别关系
+                                    if (_jobLevelRelations.TryGetValue(analysisResult.User.Username, out Action saveJobLevel))
+                                    {
+                                        saveJobLevel();
+                                    }
 
                                     if(this._overideExistsUserProperties && this._propertiesToOverride.Contains("岗位"))
                                     { 
@@ -1246,6 +1268,11 @@ namespace TortaVia.NetTrmp.Common.BLL
                             if (People.Add(analysisResult.User))
                             {
                                 peopleSaved.Add(analysisResult.User);
+                                //职务级别关系
+                                if (_jobLevelRelations.TryGetValue(analysisResult.User.Username, out Action saveJobLevel))
+                                {
+                                    saveJobLevel();
+                                }
                                 //岗位属性的修改
                                 this.SetPositionUserRelation(analysisResult.Positions, analysisResult.User, this._managerId);
                                 //人员类型
@@ -1265,7 +1292,7 @@ namespace TortaVia.NetTrmp.Common.BLL
                     Model.People[] people = Common.BLL.People.DataTableToArray(peopleInDB);
                     foreach (Model.People p in people)
                     {
-                        if (!this.AnalysisResults.Exists(m => m.User.Username == p.Username))
+                        if (!this.AnalysisResults.Exists(m => m.User.Username == p.Username) && (p.Company == _managerRange || p.Company.StartsWith(_managerRange + ":")))
                         {
                             p.Audited = "0";
 

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Collections.Concurrent;
 using System.IO;
 using System.Threading;
 using System.Linq;
@@ -17,7 +18,7 @@ namespace TortaVia.NetTrmp.Common.BLL
         private string _managerRange = string.Empty;
         private string _unrarAppPath = string.Empty;
         private string _webRootPath = string.Empty;
-        private List<string> _newMessageList = new List<string>();
+        private BlockingCollection<string> _newMessageList = new BlockingCollection<string>();
         private List<string> _allMessageList = new List<string>();
         private bool _alterHeadPortrait = false;
 
@@ -32,8 +33,10 @@ namespace TortaVia.NetTrmp.Common.BLL
             get
             {
                 List<string> listTemp = new List<string>();
-                listTemp.AddRange(_newMessageList);
-                _newMessageList.Clear();
+                while (_newMessageList.TryTake(out string message))
+                {
+                    listTemp.Add(message);
+                }
                 return listTemp;
             }
         }
@@ -120,6 +123,10 @@ namespace TortaVia.NetTrmp.Common.BLL
                     if (File.Exists(this._compressedFilePath))
                     {
                         File.Delete(this._compressedFilePath);
+                    }
+                    if (Directory.Exists(this._uncompressFolder))
+                    {
+                        Directory.Delete(this._uncompressFolder, true);
                     }
                     this._newMessageList.Add("清理工作完成！");
                     this._allMessageList.Add("清理工作完成！");
@@ -209,23 +216,36 @@ namespace TortaVia.NetTrmp.Common.BLL
                     {
                         string newPhotoname = Guid.NewGuid().ToString() + fileExtension;
                         string thumbnailFolder = Path.Combine(this._webRootPath, "Common/Upload/People/Photo");
-                        ImageChange.GetThumbnail(photo, 300, 420, 40960, Path.Combine(thumbnailFolder, newPhotoname));
-
-                        string verifyDataString = this.GetVerifyData.Invoke(this._managerId, this._managerRange);
-                        result = PeoplePhoto.SetUserPhoto(this.FileServer, verifyDataString, newPhotoname, thumbnailFolder, model.Username, this._managerId, this._managerRange);
-                        if (result && this._alterHeadPortrait)
+                        try
                         {
-                            string headPortraitVerifyDataString = this.GetVerifyData.Invoke(this._managerId, this._managerRange);
+                            ImageChange.GetThumbnail(photo, 300, 420, 40960, Path.Combine(thumbnailFolder, newPhotoname));
 
-                            var fileId = PeoplePhoto.UploadFileToFileServer(this.FileServer, headPortraitVerifyDataString, this._managerId, this._managerRange, Path.Combine(thumbnailFolder, newPhotoname), newPhotoname);
-                            if (fileId != null && fileId != Guid.Empty)
+                            string verifyDataString = this.GetVerifyData.Invoke(this._managerId, this._managerRange);
+                            result = PeoplePhoto.SetUserPhoto(this.FileServer, verifyDataString, newPhotoname, thumbnailFolder, model.Username, this._managerId, this._managerRange);
+                            if (result && this._alterHeadPortrait)
                             {
-                                model.Photo = fileId.GetValueOrDefault();
-                                People.Update(model);
+                                string headPortraitVerifyDataString = this.GetVerifyData.Invoke(this._managerId, this._managerRange);
+
+                                var fileId = PeoplePhoto.UploadFileToFileServer(this.FileServer, headPortraitVerifyDataString, this._managerId, this._managerRange, Path.Combine(thumbnailFolder, newPhotoname), newPhotoname);
+                                if (fileId != null && fileId != Guid.Empty)
+                                {
+                                    model.Photo = fileId.GetValueOrDefault();
+                                    People.Update(model);
+                                }
                             }
                         }
-
-                        System.IO.File.Delete(Path.Combine(thumbnailFolder, newPhotoname));     //删除临时图片
+                        catch (Exception ex)
+                        {
+                            this._newMessageList.Add(string.Format("图片[{0}]导入出错，错误信息：{1}", filename, ex.Message));
+                            this._allMessageList.Add(string.Format("图片[{0}]导入出错，错误信息：{1}", filename, ex.Message));
+                        }
+                        finally
+                        {
+                            if (System.IO.File.Exists(Path.Combine(thumbnailFolder, newPhotoname)))
+                            {
+                                System.IO.File.Delete(Path.Combine(thumbnailFolder, newPhotoname));     //删除临时图片
+                            }
+                        }
                     }
                     else
                     {

@@ -220,10 +220,9 @@ namespace TortaVia.NetTrmp.Common.BLL
             multipartFormData.Add(new StringContent(manageRange, Encoding.UTF8), "company");
             multipartFormData.Add(new StringContent(verifyData, Encoding.UTF8), "verify");
 
-            var responseMessage = httpClient.PostAsync(requestUrl, multipartFormData).Result;
-
             try
             {
+                var responseMessage = httpClient.PostAsync(requestUrl, multipartFormData).Result;
                 responseMessage.EnsureSuccessStatusCode();
                 if (responseMessage.IsSuccessStatusCode)
                 {
