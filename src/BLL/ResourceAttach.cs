@@ -42,6 +42,8 @@ namespace TortaVia.NetTrmp.Common.BLL
         /// </summary>
         public static bool Update(Model.ResourceAttach model)
         {
+            NetTrmpEnvironment.InProcessCache.Remove("ResourceAttachModel-" + model.AttachId);
+            NetTrmpEnvironment.InProcessCache.Remove("ResourceAttachModelFId-" + model.ResourceId);
             return dal.Update(model);
         }
 
@@ -50,7 +52,8 @@ namespace TortaVia.NetTrmp.Common.BLL
         /// </summary>
         public static bool Delete(Guid AttachId)
         {
-
+            NetTrmpEnvironment.InProcessCache.Remove("ResourceAttachModel-" + AttachId);
+            NetTrmpEnvironment.InProcessCache.Remove("ResourceAttachModelFId-" + GetModel(AttachId)?.ResourceId);
             return dal.Delete(AttachId);
         }
 

@@ -45,6 +45,7 @@ namespace TortaVia.NetTrmp.Common.BLL
             if (model != null)
             {
                 ClearCachedPropertyContexts(model.PropertyId);
+                ClearCachedPropertyContexts(GetModel(model.ContextId)?.PropertyId ?? model.PropertyId);
                 NetTrmpEnvironment.InProcessCache.Remove("ExtendedPropertyContextModel-" + model.ContextId);
             }
             return dal.Update(model);

@@ -167,7 +167,7 @@ namespace TortaVia.NetTrmp.Common.BLL
         {
             List <Tuple<Guid,string>> contexts = new List<Tuple<Guid, string>>();
                 //1:先从DB中搜索
-            DataTable dtRelations = Search(null, false, null, true, resourceId, false, null, false, null, false, null, false, null, false, null, true, 0);
+            DataTable dtRelations = Search(null, true, (int)category, true, resourceId, false, null, false, null, false, null, false, null, false, null, true, 0);
             //2:从缓存中搜索
             foreach (DataRow dr in dtRelations.Rows)
             {

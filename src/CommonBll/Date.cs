@@ -145,6 +145,8 @@ namespace TortaVia.NetTrmp.Common.BLL
                     }
                     startDate = startDate.AddDays(1.0);
                 }
+                if (startDate.Month != month.Value)
+                    throw new ArgumentOutOfRangeException("week");
                 return new DateRange(startDate, startDate.AddDays(6.0));
             }
             else if (month.HasValue)

@@ -152,7 +152,7 @@ namespace TortaVia.NetTrmp.Common.BLL
             var orderby = new List<string>() { "propertyname", "createtime", "significancelevel", "orderindex", "creatorname" };
             if (!orderby.Contains(sortField.ToLower()))
                 sortField = "OrderIndex";
-            pageInfo = new PageInfo() { IsPage = false };
+            pageInfo = pageInfo ?? new PageInfo() { IsPage = false };
             pageInfo.SortField1 = "CreateCustomer";
             pageInfo.SortType1 = TortaVia.NetTrmp.Common.Enums.SortType.DESC;
             pageInfo.SortField2 = sortField;

@@ -30,6 +30,7 @@ namespace TortaVia.NetTrmp.Common.Tests
             var week = Date.GetWeekDate(2021, 5, 1);
             Assert.Equal(new DateTime(2021, 5, 3), week.StartDate);
             Assert.Null(Date.GetWeekDate(2021, 4, 5));
+            Assert.Throws<ArgumentOutOfRangeException>(() => Date.GetWeekStartAndEndDate(2021, 4, 5));
             Assert.Equal(5, Date.GetMonthWeekNumber(2021, 5));
             var range = Date.GetWeekStartAndEndDate(2021, 5, 5);
             Assert.Equal(new DateTime(2021, 5, 31), range.StartDate);

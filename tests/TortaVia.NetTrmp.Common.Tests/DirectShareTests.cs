@@ -239,10 +239,12 @@ namespace TortaVia.NetTrmp.Common.Tests
             // the other providers' rows read back with their own column types
             var type = NewType(TestData.Unique("Type"));
             var byType = Share(DirectionalType.MSType, NewType(TestData.Unique("Type")).ToString());
+            Assert.NotEqual(type, DirectShare_MSType.GetModelByCache(byType).MSId);
             Assert.True(DirectShare_MSType.Update(new Model.DirectShare.DirectShare_MSType { ID = byType, MSId = type }));
             Assert.Equal(type, DirectShare_MSType.GetModelByCache(byType).MSId);
             var role = NewRole("R");
             var byRole = Share(DirectionalType.role, NewRole("R0").ToString());
+            Assert.NotEqual(role, DirectShare_role.GetModelByCache(byRole).RoleID);
             Assert.True(DirectShare_role.Update(new Model.DirectShare.DirectShare_role { ID = byRole, RoleID = role }));
             Assert.Equal(role, DirectShare_role.GetModelByCache(byRole).RoleID);
             var level = NewLevel("L");

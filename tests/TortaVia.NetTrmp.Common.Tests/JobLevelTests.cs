@@ -37,11 +37,12 @@ namespace TortaVia.NetTrmp.Common.Tests
             Assert.Equal(senior.ID, JobLevel.GetList(name, page).Rows[0]["ID"]);
             Assert.Equal(2, page.RecordCount);
 
+            Assert.Equal(1, JobLevel.GetModelByCache(level.ID).IsActive);
             level.IsActive = 0;
             Assert.True(JobLevel.Update(level));
             Assert.Equal(0, JobLevel.GetModelByCache(level.ID).IsActive);
             Assert.True(JobLevel.Delete(level.ID));
-            Assert.Null(JobLevel.GetModel(level.ID));
+            Assert.Null(JobLevel.GetModelByCache(level.ID));
         }
 
         [Fact]
@@ -81,6 +82,11 @@ namespace TortaVia.NetTrmp.Common.Tests
             var bobs = JobLevelUser.Search<Model.JobLevel.JobLevelUser>(UserId: bob).Single().RelationId;
             Assert.Equal(1, JobLevelUser.Delete($"{bobs}|junk|{bobs}|{Guid.NewGuid()}"));
             Assert.Empty(JobLevelUser.GetHasJobLevelUsers(new List<string> { alice, bob }).Rows);
+
+            // a relation whose deleted flag is null is a live one, as in the members list
+            JobLevelUser.Add(new Model.JobLevel.JobLevelUser { RelationId = Guid.NewGuid(), JobLevelId = level, UserId = alice });
+            Assert.Equal(new object[] { level }, JobLevelUser.GetHasJobLevelUsers(new List<string> { alice }).AsEnumerable().Select(r => r["JobLevelId"]));
+            Assert.Single(JobLevelUser.Search<Model.JobLevel.JobLevelUser>(UserId: alice, DeleteSign: 0));
         }
     }
 }

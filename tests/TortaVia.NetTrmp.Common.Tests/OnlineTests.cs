@@ -45,6 +45,11 @@ namespace TortaVia.NetTrmp.Common.Tests
 
             Assert.True(Online.Delete(session.ID));
             Assert.Equal(0, Online.GetOnlineNumber(code));
+
+            // the cached look-up finds only the session asked for, not the user's newer one
+            var next = Session(person.Username, code, DateTime.Now);
+            Assert.Null(Online.GetModelByCache(session.ID, person.Username, (int)code, session.LoginTime));
+            Assert.Equal(next.ID, Online.GetModelByCache(next.ID, person.Username, (int)code, next.LoginTime).ID);
         }
 
         [Fact]

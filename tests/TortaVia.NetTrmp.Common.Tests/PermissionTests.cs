@@ -72,6 +72,7 @@ namespace TortaVia.NetTrmp.Common.Tests
             var range = new Model.Permission.PeopleRange { Username = manager.Username, CompanyID = company, ApplyRange = apply, Flag = 1 };
             range.ID = PeopleRange.Add(range);
             Assert.True(PeopleRange.Exists(range.ID));
+            Assert.Equal(manager.Username, PeopleRange.GetModelByCache(range.ID).Username);
             Assert.Equal(company, PeopleRange.GetRange(manager.Username));
             Assert.Equal(apply, PeopleRange.GetApplyRange(manager.Username));
             Assert.Equal(apply, PeopleRange.GetModel(manager.Username).ApplyRange);
@@ -90,8 +91,10 @@ namespace TortaVia.NetTrmp.Common.Tests
             range.Flag = 0;
             Assert.True(PeopleRange.Update(range));
             Assert.Equal(sub, PeopleRange.GetApplyRange(heir.Username));
+            Assert.Equal(0, PeopleRange.GetModelByCache(range.ID).Flag);
             Assert.True(PeopleRange.Delete(range.ID));
             Assert.False(PeopleRange.Exists(range.ID));
+            Assert.Null(PeopleRange.GetModelByCache(range.ID));
             var plainRange = PeopleRange.Add(new Model.Permission.PeopleRange { Username = plain.Username, CompanyID = sub, Flag = 1 });
             Assert.Equal(sub, PeopleRange.GetRange(plain.Username));
             Assert.True(PeopleRange.Delete(plainRange));
@@ -165,6 +168,7 @@ namespace TortaVia.NetTrmp.Common.Tests
             var relation = RoleUser.GetModelByCache((int)RoleUser.GetUserRoles(alice.Username).Rows[0]["ID"]);
             Assert.True(RoleUser.Delete(relation.ID));
             Assert.False(RoleUser.Exists(relation.ID));
+            Assert.Null(RoleUser.GetModelByCache(relation.ID));
             Assert.Empty(Held(alice.Username));
 
             RoleUser.AddUser(roleId, alice.Username);
@@ -237,10 +241,17 @@ namespace TortaVia.NetTrmp.Common.Tests
             Assert.False(UserPermission.CanManager(manager.Username, (Perm)perm, "sub"));
             Assert.False(UserPermission.CanManager(clerk.Username, (Perm)perm, sub));
 
-            UserPermission.Add(new Model.Permission.UserPermission { Username = manager.Username, PermissionID = later });
-            Assert.DoesNotContain(later, UserPermission.GetUserPermissions(manager.Username));
-            UserPermission.DeleteCachePermission(manager.Username);
+            // adding, changing and deleting a record refresh the cached permissions
+            var record = new Model.Permission.UserPermission { Username = manager.Username, PermissionID = later };
+            record.ID = UserPermission.Add(record);
             Assert.Contains(later, UserPermission.GetUserPermissions(manager.Username));
+            record.PermissionID = later + 1;
+            Assert.True(UserPermission.Update(record));
+            Assert.Equal(later + 1, UserPermission.GetModelByCache(record.ID).PermissionID);
+            Assert.DoesNotContain(later, UserPermission.GetUserPermissions(manager.Username));
+            Assert.True(UserPermission.Delete(record.ID));
+            Assert.Null(UserPermission.GetModelByCache(record.ID));
+            Assert.DoesNotContain(later + 1, UserPermission.GetUserPermissions(manager.Username));
 
             var with = UserPermission.GetPeopleWithPermission(company, perm, new PageInfo { IsPage = false });
             Assert.Equal(new[] { (manager.Username, "Manager", "Checks") }, with.Select(p => (p.Username, p.Realname, p.CompanyName)));

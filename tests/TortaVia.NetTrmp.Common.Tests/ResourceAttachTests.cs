@@ -42,9 +42,10 @@ namespace TortaVia.NetTrmp.Common.Tests
 
             attach.DeleteSign = 1;
             Assert.True(ResourceAttach.Update(attach));
+            Assert.Equal(1, ResourceAttach.GetModelByCache(attach.AttachId).DeleteSign);
             Assert.Empty(ResourceAttach.GetResourceAttaches(attach.ResourceId));
             Assert.True(ResourceAttach.Delete(attach.AttachId));
-            Assert.Null(ResourceAttach.GetModel(attach.AttachId));
+            Assert.Null(ResourceAttach.GetModelByCache(attach.AttachId));
         }
     }
 }

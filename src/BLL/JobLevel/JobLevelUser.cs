@@ -112,7 +112,7 @@ namespace TortaVia.NetTrmp.Common.BLL.JobLevel
         /// </summary>
         public static Model.JobLevel.JobLevelUser GetModelByCache(Guid RelationId, Guid? JobLevelId = null, string UserId = null)
         {
-            string cacheKey = "JobLevelUserModel-" + RelationId;
+            string cacheKey = "JobLevelUserModel-" + RelationId + JobLevelId + UserId;
             Model.JobLevel.JobLevelUser model = NetTrmpEnvironment.InProcessCache.Get(cacheKey) as Model.JobLevel.JobLevelUser;
             if (model == null)
             {

@@ -45,7 +45,7 @@ namespace TortaVia.NetTrmp.Common.DAL
             int? DeleteSign, PageInfo pageInfo) where T : Model.JobLevel.JobLevelUser, new()
         {
             var filter = new Filter().Eq("RelationId", RelationId).Eq("JobLevelId", JobLevelId).Eq("UserId", UserId).Eq("Creator", Creator)
-                .Eq("CreateTime", CreateTime).Eq("DeleteSign", DeleteSign);
+                .Eq("CreateTime", CreateTime).Eq("coalesce(DeleteSign, 0)", DeleteSign);
             return Db.Search<T>("JobLevelUser", filter, pageInfo, "CreateTime, RelationId");
         }
 
@@ -69,7 +69,7 @@ namespace TortaVia.NetTrmp.Common.DAL
 
         public DataTable GetHasJobLevelUsers(List<string> users)
         {
-            return Db.Query("select * from JobLevelUser where UserId = any(@p0) and DeleteSign = 0 order by CreateTime", (object)users.ToArray());
+            return Db.Query("select * from JobLevelUser where UserId = any(@p0) and coalesce(DeleteSign, 0) = 0 order by CreateTime", (object)users.ToArray());
         }
     }
 }

@@ -36,14 +36,16 @@ namespace TortaVia.NetTrmp.Common.BLL
 
         public static bool Update(Model.Company model)
         {
+            bool updated = dal.Update(model);
             DeleteCache(model.ID);
-            return dal.Update(model);
+            return updated;
         }
 
         public static bool Delete(string ID)
         {
+            bool deleted = dal.Delete(ID);
             DeleteCache(ID);
-            return dal.Delete(ID);
+            return deleted;
         }
 
         public static Model.Company GetModel(string ID)

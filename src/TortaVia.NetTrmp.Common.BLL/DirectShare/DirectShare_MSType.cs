@@ -51,11 +51,13 @@ namespace TortaVia.NetTrmp.Common.BLL.DirectShare
 
         public static bool Update(Model.DirectShare.DirectShare_MSType model)
         {
+            NetTrmpEnvironment.InProcessCache.Remove("DirectShare_MSTypeModel-" + model.ID.ToString());
             return dal.Update(model);
         }
 
         public static int DeleteByDirectId(Guid directId)
         {
+            NetTrmpEnvironment.InProcessCache.Remove("DirectShare_MSTypeModel-" + directId.ToString());
             return dal.DeleteByDirectId(directId);
         }
 

@@ -49,11 +49,13 @@ namespace TortaVia.NetTrmp.Common.BLL.DirectShare
 
         public static bool Update(Model.DirectShare.DirectShare_role model)
         {
+            NetTrmpEnvironment.InProcessCache.Remove("DirectShare_roleModel-" + model.ID.ToString());
             return dal.Update(model);
         }
 
         public static int DeleteByDirectId(Guid directId)
         {
+            NetTrmpEnvironment.InProcessCache.Remove("DirectShare_roleModel-" + directId.ToString());
             return dal.DeleteByDirectId(directId);
         }
 

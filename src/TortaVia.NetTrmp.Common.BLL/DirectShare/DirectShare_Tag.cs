@@ -67,6 +67,8 @@ namespace TortaVia.NetTrmp.Common.BLL.DirectShare
         public static Model.DirectShare.DirectShare_Tag GetModelByCache(Guid ID ,Guid? TagId = null)
         {
             var CacheKey = "DirectShare_TagModel-" + ID.ToString();
+            if (TagId != null)
+                return GetModel(ID, TagId);
 
             return NetTrmpEnvironment.InProcessCache.GetOrAddCache(CacheKey, key => GetModel(ID ,TagId));
         }

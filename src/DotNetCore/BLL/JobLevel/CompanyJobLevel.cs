@@ -33,6 +33,7 @@ namespace TortaVia.NetTrmp.Common.BLL.JobLevel
         #region UPDATE
         public static bool Update(Model.JobLevel.JobLevel model)
         {
+            NetTrmpEnvironment.InProcessCache.Remove("JobLevelModel-" + model.ID);
             return dal.Update(model);
         }
         #endregion
@@ -40,6 +41,7 @@ namespace TortaVia.NetTrmp.Common.BLL.JobLevel
         #region DELETE
         public static bool Delete(Guid ID)
         {
+            NetTrmpEnvironment.InProcessCache.Remove("JobLevelModel-" + ID);
             return dal.Delete(ID);
         }
 

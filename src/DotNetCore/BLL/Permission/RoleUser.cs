@@ -43,6 +43,7 @@ namespace TortaVia.NetTrmp.Common.BLL.Permission
         /// </summary>
         public static bool Update(TortaVia.NetTrmp.Common.Model.Permission.RoleUser model)
         {
+            NetTrmpEnvironment.InProcessCache.Remove("RoleUserModel-" + model.ID);
             return dal.Update(model);
         }
 
@@ -59,6 +60,7 @@ namespace TortaVia.NetTrmp.Common.BLL.Permission
                 if (dal.Delete(ID))
                 {
                     result = true;
+                    NetTrmpEnvironment.InProcessCache.Remove("RoleUserModel-" + ID);
                     Common.BLL.Permission.UserPermission.ClearRolePermission(model.Username, new int[] { model.RoleID });
                 }
             }

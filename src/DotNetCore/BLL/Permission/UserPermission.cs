@@ -31,7 +31,9 @@ namespace TortaVia.NetTrmp.Common.BLL.Permission
         /// </summary>
         public static int Add(TortaVia.NetTrmp.Common.Model.Permission.UserPermission model)
         {
-            return dal.Add(model);
+            int id = dal.Add(model);
+            DeleteCachePermission(model.Username);
+            return id;
         }
 
         /// <summary>
@@ -39,7 +41,12 @@ namespace TortaVia.NetTrmp.Common.BLL.Permission
         /// </summary>
         public static bool Update(TortaVia.NetTrmp.Common.Model.Permission.UserPermission model)
         {
-            return dal.Update(model);
+            string oldUsername = GetModel(model.ID)?.Username;
+            bool updated = dal.Update(model);
+            DeleteCachePermission(oldUsername);
+            DeleteCachePermission(model.Username);
+            NetTrmpEnvironment.InProcessCache.Remove("UserPermissionModel-" + model.ID);
+            return updated;
         }
 
         /// <summary>
@@ -47,7 +54,11 @@ namespace TortaVia.NetTrmp.Common.BLL.Permission
         /// </summary>
         public static bool Delete(int ID)
         {
-            return dal.Delete(ID);
+            string username = GetModel(ID)?.Username;
+            bool deleted = dal.Delete(ID);
+            DeleteCachePermission(username);
+            NetTrmpEnvironment.InProcessCache.Remove("UserPermissionModel-" + ID);
+            return deleted;
         }
 
 
@@ -137,14 +148,15 @@ namespace TortaVia.NetTrmp.Common.BLL.Permission
                 }
             }
 
-            //清除用户权限角色的权限缓存
-            foreach (var userId in userIds)
-                DeleteCachePermission(userId);
-
             //删除角色授权权限
             ClearPermission(roleId);
 
-            return dal.AddRolePermissions(roleId, userIds, permissions);
+            bool result = dal.AddRolePermissions(roleId, userIds, permissions);
+
+            //清除用户权限角色的权限缓存
+            foreach (var userId in userIds)
+                DeleteCachePermission(userId);
+            return result;
         }
         public static bool AddRolePermissions(int roleId, List<string> userIds, List<int> permissions)
         {

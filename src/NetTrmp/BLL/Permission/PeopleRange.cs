@@ -39,6 +39,8 @@ namespace TortaVia.NetTrmp.Common.BLL.Permission
         public static bool Update(TortaVia.NetTrmp.Common.Model.Permission.PeopleRange model)
         {
             DeleteCache(model.Username);
+            DeleteCache(GetModel(model.ID)?.Username);
+            NetTrmpEnvironment.InProcessCache.Remove("PeopleRangeModel-" + model.ID);
             return dal.Update(model);
         }
 
@@ -48,6 +50,7 @@ namespace TortaVia.NetTrmp.Common.BLL.Permission
         public static bool Delete(int ID)
         {
             DeleteCache(GetModel(ID)?.Username);
+            NetTrmpEnvironment.InProcessCache.Remove("PeopleRangeModel-" + ID);
             return dal.Delete(ID);
         }
 

@@ -47,6 +47,7 @@ namespace TortaVia.NetTrmp.Common.BLL.Permission
         /// </summary>
         public static bool Update(TortaVia.NetTrmp.Common.Model.Permission.RoleGroup model)
         {
+            NetTrmpEnvironment.InProcessCache.Remove("RoleGroupModel-" + model.RoleID);
             return dal.Update( model);
         }
 
@@ -75,6 +76,7 @@ namespace TortaVia.NetTrmp.Common.BLL.Permission
                 RoleUser.ClearRoleUser(roleId);
             //清除权限
             UserPermission.ClearPermission(roleId);
+            NetTrmpEnvironment.InProcessCache.Remove("RoleGroupModel-" + roleId);
             return dal.Delete(roleId);
         }
 

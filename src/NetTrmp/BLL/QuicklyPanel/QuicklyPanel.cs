@@ -38,6 +38,7 @@ namespace TortaVia.NetTrmp.Common.BLL.QuicklyPanel
         /// </summary>
         public static bool Add(TortaVia.NetTrmp.Common.Model.QuicklyPanel.QuicklyPanel model)
         {
+            NetTrmpEnvironment.InProcessCache.Remove("nettrmp-all-quicklypanel");
             return dal.Add( model);
 
         }
@@ -47,6 +48,8 @@ namespace TortaVia.NetTrmp.Common.BLL.QuicklyPanel
         /// </summary>
         public static bool Update(TortaVia.NetTrmp.Common.Model.QuicklyPanel.QuicklyPanel model)
         {
+            NetTrmpEnvironment.InProcessCache.Remove("nettrmp-all-quicklypanel");
+            NetTrmpEnvironment.InProcessCache.Remove("QuicklyPanelModel-" + model.PanelID);
             return dal.Update( model);
         }
 
@@ -55,6 +58,8 @@ namespace TortaVia.NetTrmp.Common.BLL.QuicklyPanel
         /// </summary>
         public static bool Delete(Guid PanelID )
         {
+            NetTrmpEnvironment.InProcessCache.Remove("nettrmp-all-quicklypanel");
+            NetTrmpEnvironment.InProcessCache.Remove("QuicklyPanelModel-" + PanelID);
             return dal.Delete( PanelID);
         }
 

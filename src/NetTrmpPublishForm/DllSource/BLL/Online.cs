@@ -98,7 +98,8 @@ namespace TortaVia.NetTrmp.Common.BLL
 			Model.Online objModel = NetTrmp.Environment.NetTrmpEnvironment.InProcessCache.Get(CacheKey) as Model.Online;
 			if (objModel == null)
 			{
-				objModel = GetModel(Username, SystemCode);
+				DataTable tb = Search(IsSearchID: true, ID: ID, Username: Username, SystemCode: SystemCode, LoginTime: LoginTime);
+				objModel = tb.Rows.Count > 0 ? DataRowToModel<Model.Online>(tb.Rows[0]) : null;
 
 
 				if (objModel != null)
