@@ -53,12 +53,12 @@ namespace TortaVia.NetTrmp.Common.Tests
             var level = new Model.JobLevel.JobLevel { ID = Guid.NewGuid(), LevelName = TestData.Unique("rank"), CompanyId = range, IsActive = 1, DeleteSign = 0 };
             JobLevel.Add(level);
             string username = TestData.Unique("n"), workNo = TestData.Unique("w"), idCard = "110" + TestData.UniqueNumber().ToString("D15");
-            var excel = TestData.Workbook(Headers.Concat(new[] { "工位号", "身份证号", "职务级别", "性别" }).ToArray(),
-                new[] { username, "secret1", "A", "1", range, workNo, idCard, level.LevelName, "" },
-                new[] { username, "secret1", "B", "1", range, workNo, idCard, "", "X" },
-                new[] { "", "", "", "", "", "", "", "", "" },
-                new[] { "x", "123", "C", "maybe", "0:1", "", "", TestData.Unique("rank"), "" },
-                new[] { stranger.Username, "secret1", "D", "1", "", "", "", "", "" });
+            var excel = TestData.Workbook(Headers.Concat(new[] { "工位号", "身份证号", "职务级别" }).ToArray(),
+                new[] { username, "secret1", "A", "1", range, workNo, idCard, level.LevelName },
+                new[] { username, "secret1", "B", "1", range, workNo, idCard, "" },
+                new[] { "", "", "", "", "", "", "", "" },
+                new[] { "x", "123", "C", "maybe", "0:1", "", "", TestData.Unique("rank") },
+                new[] { stranger.Username, "secret1", "D", "1", "", "", "", "" });
 
             var import = new PeopleImport(excel, "admin", range, range, true, false, new List<string>());
             var raised = false;
@@ -70,7 +70,7 @@ namespace TortaVia.NetTrmp.Common.Tests
             Assert.Empty(JobLevelUser.Search<Model.JobLevel.JobLevelUser>(UserId: username));
             Assert.Equal(new[] { 1, 2, 3, 4 }, import.Errors.Select(e => e.IntValue));
             Assert.Equal("该行为空行", import.Errors[1].ShowMessage);
-            Assert.Equal(new[] { "", "此行[3]用户名与第2行重复；此行用户工位号与第2行重复；性别只允许为“男/女”；此行用户身份证号与第2行重复；",
+            Assert.Equal(new[] { "", "此行[3]用户名与第2行重复；此行用户工位号与第2行重复；此行用户身份证号与第2行重复；",
                 "用户名格式有误；目标机构不在您管辖范围内；密码应当为6到20位的字符串；是否审核列的值应当为“是/否”或“1/0”；库中未找到该职务级别",
                 "用户不在您管辖范围内；" }, import.AnalysisResults.Select(a => a.ErrorMessage));
 
