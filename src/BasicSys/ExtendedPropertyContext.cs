@@ -45,7 +45,11 @@ namespace TortaVia.NetTrmp.Common.BLL
             if (model != null)
             {
                 ClearCachedPropertyContexts(model.PropertyId);
-                ClearCachedPropertyContexts(GetModel(model.ContextId)?.PropertyId ?? model.PropertyId);
+                Guid? oldPropertyId = GetModel(model.ContextId)?.PropertyId;
+                if (oldPropertyId.HasValue && oldPropertyId.Value != model.PropertyId)
+                {
+                    ClearCachedPropertyContexts(oldPropertyId.Value);
+                }
                 NetTrmpEnvironment.InProcessCache.Remove("ExtendedPropertyContextModel-" + model.ContextId);
             }
             return dal.Update(model);
