@@ -49,7 +49,7 @@ create table People (
 );
 create index People_Company on People (Company);
 
--- issue 9: 自定义属性、属性取值树、资源与取值的关联、资源附件
+-- 自定义属性、属性取值树、资源与取值的关联、资源附件
 -- RelatedResource 为 | 分隔的资源类别列表；RelatedCustomers 为 '-1'（全部客户）或 |客户Id| 列表；CreateCustomer < 0 为平台创建
 create table ExtendedProperties (
     PropertyId uuid primary key,
@@ -112,7 +112,7 @@ create table ResourceAttach (
 );
 create index ResourceAttach_ResourceId on ResourceAttach (ResourceId);
 
--- issue 8: red-envelope campaigns, login tokens, login log, online sessions
+-- red-envelope campaigns, login tokens, login log, online sessions
 -- 红包活动申请：Company 为申请人机构ID
 create table PocketApplication (
     ID uuid primary key,
@@ -246,7 +246,7 @@ create table Online (
 );
 create index Online_ID on Online (ID);
 
--- issue 3: 机构附加信息、客户、短链接、高级搜索；机构树按 Parent 查找下级
+-- 机构附加信息、客户、短链接、高级搜索；机构树按 Parent 查找下级
 create index Company_Parent on Company (Parent);
 
 create table Company_Add (
@@ -289,7 +289,7 @@ create table AdvancedSearch (
 );
 create index AdvancedSearch_Creator on AdvancedSearch (Creator, RouteUrl);
 
--- issue 5: permissions, roles, management ranges, modules and panels, account links, job levels, user groups
+-- permissions, roles, management ranges, modules and panels, account links, job levels, user groups
 -- 权限定义：ID 即权限枚举值
 create table Permissions (
     ID integer primary key,
@@ -421,7 +421,7 @@ create table GroupUser (
 );
 create index GroupUser_GroupId on GroupUser (GroupId);
 
--- issue 4: people look-ups, user ids, face-check log, mobile prefixes
+-- people look-ups, user ids, face-check log, mobile prefixes
 create index People_WorkNo on People (WorkNo);
 create index People_IDCard on People (IDCard);
 create index People_Telephone on People (Telephone);
@@ -455,7 +455,7 @@ create table CountryMobilePrefix (
     Area varchar(100)
 );
 
--- issue 6: directional shares and their providers, tags, people types, password policy and records, proctor rules, search history
+-- directional shares and their providers, tags, people types, password policy and records, proctor rules, search history
 -- 定向共享：按 (Type, ContentMd5Code) 复用；各类型的定向值存于提供方表，ID 为定向ID
 create table DirectShare (
     ID uuid primary key,
@@ -617,7 +617,7 @@ create table Record (
 );
 create index Record_UserName on Record (UserName);
 
--- issue 7: formal photos of people
+-- formal photos of people
 -- 用户正式照：Photo 为文件服务器上的文件 Guid
 create table PeoplePhoto (
     ID uuid primary key,

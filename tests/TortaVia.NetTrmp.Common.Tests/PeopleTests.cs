@@ -131,7 +131,6 @@ namespace TortaVia.NetTrmp.Common.Tests
             Assert.DoesNotContain(b.Username, audited);
         }
 
-        // needs the UserPermission table of issue 5
         [Fact]
         public void ManagersAreThePeopleHoldingPermissions()
         {
