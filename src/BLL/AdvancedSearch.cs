@@ -79,7 +79,7 @@ namespace TortaVia.NetTrmp.Common.BLL
                 objModel = GetModel(Id);
                 if (objModel != null)
                 {
-                    NetTrmpEnvironment.InProcessCache.Insert(CacheKey, (object)objModel, DateTime.Now.AddMinutes(20));
+                    NetTrmpEnvironment.InProcessCache.Insert(CacheKey, objModel, DateTime.Now.AddMinutes(20));
                 }
             }
             return objModel;
@@ -155,7 +155,7 @@ namespace TortaVia.NetTrmp.Common.BLL
             }
             else
             {
-                TortaVia.NetTrmp.Common.Model.AdvancedSearch dbSearch = TortaVia.NetTrmp.Common.BLL.AdvancedSearch.GetModel(search.Id);
+                TortaVia.NetTrmp.Common.Model.AdvancedSearch dbSearch = GetModel(search.Id);
                 if (dbSearch != null && dbSearch.Creator != search.Creator)
                 {//当前用户无法保存该高级搜索结果
                     return null;
@@ -176,12 +176,12 @@ namespace TortaVia.NetTrmp.Common.BLL
                     dbSearch.Selections = GetValidSelections(dbSearch.Selections);
                     if (dbSearch.Id != Guid.Empty)
                     {
-                        dbSearch = TortaVia.NetTrmp.Common.BLL.AdvancedSearch.Update(dbSearch) ? dbSearch : null;
+                        dbSearch = Update(dbSearch) ? dbSearch : null;
                     }
                     else
                     {
                         dbSearch.Id = Guid.NewGuid();
-                        dbSearch = TortaVia.NetTrmp.Common.BLL.AdvancedSearch.Add(dbSearch) ? dbSearch : null;
+                        dbSearch = Add(dbSearch) ? dbSearch : null;
                     }
                     return dbSearch;
                 }

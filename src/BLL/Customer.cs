@@ -72,7 +72,7 @@ namespace TortaVia.NetTrmp.Common.BLL
             List<TortaVia.NetTrmp.Common.Model.Customer> customerList = GetCachedCustomers();
             if (customerList != null && customerList.Count > 0)
             {
-                result = customerList.FirstOrDefault<TortaVia.NetTrmp.Common.Model.Customer>(item => item.CustomerId == CustomerId);
+                result = customerList.FirstOrDefault(item => item.CustomerId == CustomerId);
             }
 
             return result;
@@ -195,7 +195,7 @@ namespace TortaVia.NetTrmp.Common.BLL
         public static int DeleteCustomers(string formatedCustomerIds)
         {
             int Count = 0;
-            foreach (string strId in formatedCustomerIds.Split(new char[2] { '|', ',' }, StringSplitOptions.RemoveEmptyEntries))
+            foreach (string strId in formatedCustomerIds.Split(new char[] { '|', ',' }, StringSplitOptions.RemoveEmptyEntries))
             {
                 int id = -1;
                 if (int.TryParse(strId, out id) && id >= 0)
@@ -234,7 +234,7 @@ namespace TortaVia.NetTrmp.Common.BLL
             List<TortaVia.NetTrmp.Common.Model.Customer> customers = GetCachedCustomers();
             if (customers != null && customers.Count > 0)
             {
-                customer = customers.FirstOrDefault<TortaVia.NetTrmp.Common.Model.Customer>(item => item.CustomerToken == customerToken);
+                customer = customers.FirstOrDefault(item => item.CustomerToken == customerToken);
             }
             return customer;
         }

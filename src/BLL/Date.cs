@@ -143,43 +143,43 @@ namespace TortaVia.NetTrmp.Common.BLL
                     {
                         break;
                     }
-                    startDate = startDate.AddDays(1.0);
+                    startDate = startDate.AddDays(1);
                 }
                 if (startDate.Month != month.Value)
                     throw new ArgumentOutOfRangeException("week");
-                return new DateRange(startDate, startDate.AddDays(6.0));
+                return new DateRange(startDate, startDate.AddDays(6));
             }
             else if (month.HasValue)
             {
                 DateTime value = new DateTime(year, month.Value, 1);
                 while (value.DayOfWeek != DayOfWeek.Monday)
                 {
-                    value = value.AddDays(1.0);
+                    value = value.AddDays(1);
                 }
-                DateTime dateTime2 = value.AddDays(28.0);
+                DateTime dateTime2 = value.AddDays(28);
                 if (dateTime2.Month == month)
                 {
-                    dateTime2 = dateTime2.AddDays(6.0);
+                    dateTime2 = dateTime2.AddDays(6);
                 }
                 else
                 {
-                    dateTime2 = dateTime2.AddDays(-1.0);
+                    dateTime2 = dateTime2.AddDays(-1);
                 }
                 return new DateRange(value, dateTime2);
             }
             else
             {
-                DateTime value = (startDate = new DateTime(year, 1, 1));
+                DateTime value = new DateTime(year, 1, 1);
                 while (value.DayOfWeek != DayOfWeek.Monday)
                 {
-                    value = value.AddDays(1.0);
+                    value = value.AddDays(1);
                 }
                 startDate = new DateTime(year + 1, 1, 1);
                 while (startDate.DayOfWeek != DayOfWeek.Monday)
                 {
-                    startDate = startDate.AddDays(1.0);
+                    startDate = startDate.AddDays(1);
                 }
-                startDate = startDate.AddDays(-1.0);
+                startDate = startDate.AddDays(-1);
                 return new DateRange(value, startDate);
             }
         }

@@ -170,7 +170,7 @@ namespace TortaVia.NetTrmp.Common.BLL
             {
                 model = GetModel(ContextId);
                 if (model != null)
-                    NetTrmpEnvironment.InProcessCache.Insert(cacheKey, (object)model);
+                    NetTrmpEnvironment.InProcessCache.Insert(cacheKey, model);
             }
             return model;
         }
@@ -251,7 +251,7 @@ namespace TortaVia.NetTrmp.Common.BLL
                 contexts = GetExtendedPropertyContexts(customerId, propertyId);
                 if (contexts != null)
                 {
-                    NetTrmp.Environment.NetTrmpEnvironment.InProcessCache.Insert(cacheKey, (object)contexts);
+                    NetTrmp.Environment.NetTrmpEnvironment.InProcessCache.Insert(cacheKey, contexts);
                 }
             }
             return contexts;

@@ -246,7 +246,7 @@ namespace TortaVia.NetTrmp.Common.BLL
             {
                 objModel = GetModel(Username);
                 if (objModel != null)
-                    ICacheExtend.Insert(NetTrmpEnvironment.InProcessCache, CacheKey, objModel);
+                    NetTrmpEnvironment.InProcessCache.Insert(CacheKey, objModel);
             }
             return objModel;
         }
@@ -738,7 +738,7 @@ namespace TortaVia.NetTrmp.Common.BLL
                     objModel = DataRowToModel(dt.Rows[0]);
                 }
                 if (objModel != null)
-                    ICacheExtend.InsertSlider(NetTrmpEnvironment.InProcessCache, CacheKey, objModel, 60);
+                    NetTrmpEnvironment.InProcessCache.InsertSlider(CacheKey, objModel, 60);
             }
             return objModel;
         }
@@ -779,7 +779,7 @@ namespace TortaVia.NetTrmp.Common.BLL
             if (buffer == null)
             {
                 buffer = People.GetCountByCompanyId(companyId, auditState, includeSubCompany);
-                ICacheExtend.InsertAbsolute(NetTrmpEnvironment.InProcessCache, cacheKey, buffer, 60);
+                NetTrmpEnvironment.InProcessCache.InsertAbsolute(cacheKey, buffer, 60);
             }
             return (int)buffer;
         }

@@ -42,7 +42,7 @@ namespace TortaVia.NetTrmp.Common.BLL
         /// <summary>
         /// 解析结果
         /// </summary>
-        public List<PeopleImport.AnalysisResult> AnalysisResults { get; private set; }
+        public List<AnalysisResult> AnalysisResults { get; private set; }
         /// <summary>
         /// 人员保存的事件句柄
         /// </summary>
@@ -80,7 +80,7 @@ namespace TortaVia.NetTrmp.Common.BLL
                 }
             }
 
-            AnalysisResults = new List<PeopleImport.AnalysisResult>();
+            AnalysisResults = new List<AnalysisResult>();
         }
 
         /// <summary>
@@ -1191,7 +1191,7 @@ namespace TortaVia.NetTrmp.Common.BLL
                         }
                     }
 
-                    AnalysisResults.Add(new PeopleImport.AnalysisResult(p, exists, sb.ToString(), positions, msTypes));
+                    AnalysisResults.Add(new AnalysisResult(p, exists, sb.ToString(), positions, msTypes));
                     if (sb.Length > 0)
                     {
                         this.Errors.Add(new ErrorInfo()
@@ -1227,7 +1227,7 @@ namespace TortaVia.NetTrmp.Common.BLL
             {
                 //保存
                 List<Model.People> peopleSaved = new List<Model.People>();
-                foreach (PeopleImport.AnalysisResult analysisResult in this.AnalysisResults)
+                foreach (AnalysisResult analysisResult in this.AnalysisResults)
                 {
                     if (string.IsNullOrWhiteSpace(analysisResult.ErrorMessage))
                     {

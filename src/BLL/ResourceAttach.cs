@@ -81,7 +81,7 @@ namespace TortaVia.NetTrmp.Common.BLL
                 objModel = GetModel(AttachId);
                 if (objModel != null)
                 {
-                    NetTrmpEnvironment.InProcessCache.Insert(CacheKey, (object)objModel);
+                    NetTrmpEnvironment.InProcessCache.Insert(CacheKey, objModel);
                 }
             }
             return objModel;
@@ -156,7 +156,7 @@ namespace TortaVia.NetTrmp.Common.BLL
                          ).FirstOrDefault();
                 if (model != null)
                 {//加入缓存
-                    NetTrmpEnvironment.InProcessCache.Insert(cacheKey, (object)model);
+                    NetTrmpEnvironment.InProcessCache.Insert(cacheKey, model);
                     fileId = model.FId.Value;
                 }
             }

@@ -108,7 +108,7 @@ namespace TortaVia.NetTrmp.Common.BLL
             {
                 model = GetModel(RelationId);
                 if (model != null)
-                    NetTrmpEnvironment.InProcessCache.Insert(cacheKey, (object)model);
+                    NetTrmpEnvironment.InProcessCache.Insert(cacheKey, model);
             }
             return model;
         }

@@ -23,7 +23,7 @@ namespace TortaVia.NetTrmp.Common.BLL
             {
                 objurl = dal.GetRealUrl(ShortKey);
                 if (!string.IsNullOrWhiteSpace(objurl))
-                    NetTrmpEnvironment.InProcessCache.Insert(cacheKey, (object)objurl);
+                    NetTrmpEnvironment.InProcessCache.Insert(cacheKey, objurl);
             }
             return objurl;
         }

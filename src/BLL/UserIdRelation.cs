@@ -80,7 +80,7 @@ namespace TortaVia.NetTrmp.Common.BLL
             {
                 objModel = GetModel(Username);
                 if (objModel != null)
-                    TortaVia.Cache.ICacheExtend.Insert(NetTrmpEnvironment.InProcessCache, CacheKey, objModel);
+                    NetTrmpEnvironment.InProcessCache.Insert(CacheKey, objModel);
             }
             return objModel as Model.UserIdRelation;
         }

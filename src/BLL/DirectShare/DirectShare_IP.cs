@@ -129,7 +129,7 @@ namespace TortaVia.NetTrmp.Common.BLL.DirectShare
         }
 
 
-        public static DataTable Search(Guid? SelfID = default(Guid?), bool IsSearchID = false, Guid? ID = null, long? IP_nStart = null, long? IP_nEnd = null, bool IsSearchIP_Start = false, string IP_Start = null, bool IsSearchIP_End = false, string IP_End = null, PageInfo pageInfo = null)
+        public static DataTable Search(Guid? SelfID = null, bool IsSearchID = false, Guid? ID = null, long? IP_nStart = null, long? IP_nEnd = null, bool IsSearchIP_Start = false, string IP_Start = null, bool IsSearchIP_End = false, string IP_End = null, PageInfo pageInfo = null)
         {
             return dal.Search(SelfID, IsSearchID, ID, IP_nStart, IP_nEnd, IsSearchIP_Start, IP_Start, IsSearchIP_End, IP_End, pageInfo);
         }

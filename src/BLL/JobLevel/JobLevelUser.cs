@@ -117,7 +117,7 @@ namespace TortaVia.NetTrmp.Common.BLL.JobLevel
             if (model == null)
             {
                 model = GetModel(RelationId, JobLevelId, UserId);
-                if (model != null) NetTrmpEnvironment.InProcessCache.Insert(cacheKey, (object)model);
+                if (model != null) NetTrmpEnvironment.InProcessCache.Insert(cacheKey, model);
             }
             return model;
         }

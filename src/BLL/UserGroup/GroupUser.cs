@@ -105,7 +105,7 @@ namespace TortaVia.NetTrmp.Common.BLL.UserGroup
                 objModel = GetModel(RelationId);
                 if (objModel != null)
                 {
-                    NetTrmpEnvironment.InProcessCache.Insert(CacheKey, (object)objModel);
+                    NetTrmpEnvironment.InProcessCache.Insert(CacheKey, objModel);
                 }
             }
             return objModel;
