@@ -137,13 +137,11 @@ namespace TortaVia.NetTrmp.Common.BLL
         }
         public static T[] GetSearches<T>(string creatorId, string routeUrl) where T : TortaVia.NetTrmp.Common.Model.AdvancedSearch, new()
         {
-            var creator = creatorId;
-            var url = routeUrl;
             return Search<T>(
                        IsSearchRouteUrl: true,
-                       RouteUrl: url,
+                       RouteUrl: routeUrl,
                        IsSearchCreator: true,
-                       Creator: creator,
+                       Creator: creatorId,
                        DeleteSign: 0
                    );
         }

@@ -313,7 +313,7 @@ namespace TortaVia.NetTrmp.Common.BLL
             DataTable dt = dal.GetSubCompanies(companyId, isDeepSearch);
             if (dt != null && dt.Rows.Count > 0)
             {
-                SubCompany.AddRange(Model.Company.DataTableToList<Model.Company>(dt).ToList());
+                SubCompany.AddRange(Model.Company.DataTableToList<Model.Company>(dt));
             }
             return SubCompany;
         }
@@ -324,7 +324,7 @@ namespace TortaVia.NetTrmp.Common.BLL
             if (cachedCompanys != null && cachedCompanys.Count > 0)
             {
                 // 1.排序
-                var cachedList = cachedCompanys.Cast<CachedImportCompany>().Where(cachedCompany => cachedCompany.State).OrderBy(cachedCompany => cachedCompany.ID);
+                var cachedList = cachedCompanys.Where(cachedCompany => cachedCompany.State).OrderBy(cachedCompany => cachedCompany.ID);
                 foreach (var cachedCompany in cachedList)
                 {
                     var model = GetModel(cachedCompany.ID);

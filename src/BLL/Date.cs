@@ -26,9 +26,7 @@ namespace TortaVia.NetTrmp.Common.BLL
         /// <returns>月份索引</returns>
         public static int GetMonthIdx(DateTime date)
         { 
-            int monthIdx = 0;
-            monthIdx = (date.Year - 1970) * 12 + date.Month;
-            return monthIdx;
+            return (date.Year - 1970) * 12 + date.Month;
         }
         /// <summary>
         /// 获取指定月份索引的月份对象(包括具体的开始、结束日期)
@@ -54,10 +52,8 @@ namespace TortaVia.NetTrmp.Common.BLL
         /// <returns>星期索引</returns>
         public static int GetWeekIdx(DateTime date)
         { 
-            int weekIdx = 0;
             DateTime t1970 = new DateTime(1970, 1, 4);//1970年1月4日，星期日，第1周，周日为周起始时间
-            weekIdx = (int)Math.Floor(Math.Floor((date.Date - t1970).TotalDays - 1) / 7) + 1;
-            return weekIdx;
+            return (int)Math.Floor(Math.Floor((date.Date - t1970).TotalDays - 1) / 7) + 1;
         }
         /// <summary>
         /// 获取指定索引的星期对象(包括具体的开始、结束日期)

@@ -173,8 +173,7 @@ namespace TortaVia.NetTrmp.Common.BLL
 
 		public static int GetOnlineNumber(params TortaVia.NetTrmp.Common.Enums.SystemCode[] systemCodeList)
 		{
-			var OnlineList = Search(null, null, DateTime.MinValue, DateTime.MinValue, DateTime.MinValue, DateTime.MinValue, null, null, systemCodeList);
-			return OnlineList.Length;
+			return Search(null, null, DateTime.MinValue, DateTime.MinValue, DateTime.MinValue, DateTime.MinValue, null, null, systemCodeList).Length;
 		}
 
 		public Online() : base(true, true, new TimeSpan(2, 45, 0))

@@ -325,8 +325,7 @@ namespace TortaVia.NetTrmp.Common.BLL
                 SortType1 = sortType.ToLower() == "asc" ? SortType.asc : SortType.desc
             };
             title = "%" + title + "%";
-            List<T> list = Search<T>(StrategyTitle: title,IsSearchStrategyTitle:true, DelSign: 0, pageInfo: pageInfo,IsSearchCreator:false);            
-            return list;
+            return Search<T>(StrategyTitle: title,IsSearchStrategyTitle:true, DelSign: 0, pageInfo: pageInfo,IsSearchCreator:false);
         }
 
         /// <summary>

@@ -753,8 +753,7 @@ namespace TortaVia.NetTrmp.Common.BLL
             DataTable dt = Search(Audited: "1");
             if (dt.Rows.Count > 0)
             {
-                List<TortaVia.NetTrmp.Common.Model.People> l = DataTableToArray(dt).ToList();
-                rtnList.AddRange(l.Select(m => m.Username));
+                rtnList.AddRange(DataTableToArray(dt).Select(m => m.Username));
             }
             return rtnList;
         }
@@ -894,7 +893,7 @@ namespace TortaVia.NetTrmp.Common.BLL
             DataTable dt = dal.GetPeoplesByCompany(companyId);
             if (dt != null && dt.Rows.Count > 0)
             {
-                result.AddRange(DataTableToArray(dt).ToList());
+                result.AddRange(DataTableToArray(dt));
             }
             return result;
         }

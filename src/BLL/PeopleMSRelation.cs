@@ -189,7 +189,6 @@ namespace TortaVia.NetTrmp.Common.BLL
         /// <returns></returns>
         public static int SaveRelation(string userId, IEnumerable<string> mstypeIds)
         {
-            int returnValue = 0;
             List<Guid> mstypeIdList = new List<Guid>();
             foreach (var item in mstypeIds)
             {
@@ -201,9 +200,7 @@ namespace TortaVia.NetTrmp.Common.BLL
                 }
             }
             //保存关系
-            returnValue = SaveRelation(userId, mstypeIdList);
-
-            return returnValue;
+            return SaveRelation(userId, mstypeIdList);
         }
 
         /// <summary>

@@ -83,8 +83,7 @@ namespace TortaVia.NetTrmp.Common.BLL
             this._webRootPath = webRootPath;
             this._unrarAppPath = Path.Combine(webRootPath, "bin/unrar.exe");
             this._alterHeadPortrait = alterHeadPortrait;
-            this._uncompressFolder = this._compressedFilePath;
-            this._uncompressFolder = this._uncompressFolder.Substring(0, this._uncompressFolder.LastIndexOf('.'));
+            this._uncompressFolder = this._compressedFilePath.Substring(0, this._compressedFilePath.LastIndexOf('.'));
 
             if (!Directory.Exists(this._uncompressFolder))
             {
@@ -202,8 +201,7 @@ namespace TortaVia.NetTrmp.Common.BLL
             string filename = Path.GetFileName(photo);
             if (this.IsValidPhoto(fileExtension))
             {
-                string username = filename;
-                username = username.Substring(0, filename.LastIndexOf("."));        //去除扩展名
+                string username = filename.Substring(0, filename.LastIndexOf("."));        //去除扩展名
                 Model.People model = People.GetModel(username);
                 if (model == null || string.IsNullOrEmpty(model.Username))
                 {

@@ -71,8 +71,7 @@ namespace TortaVia.NetTrmp.Common.BLL
 
             IOrderedEnumerable<Model.PeopleSimple> temp = peopleSimples.OrderBy(a => 1);
 
-            var otherSortField = "Username";
-            var sortType = pageInfo.SortType1;       //默认按照基础信息中的姓名进行排序
+            var otherSortField = "Username";       //默认按照基础信息中的姓名进行排序
 
             if (otherSortField.Equals(pageInfo.SortField1, StringComparison.OrdinalIgnoreCase)
                 || otherSortField.Equals(pageInfo.SortField2, StringComparison.OrdinalIgnoreCase)

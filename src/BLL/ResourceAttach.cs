@@ -148,11 +148,10 @@ namespace TortaVia.NetTrmp.Common.BLL
             var fileId = Guid.Empty;
             if (model == null)
             {
-                int deleteSign = 0;
                 model = Search<TortaVia.NetTrmp.Common.Model.ResourceAttach>(
                              ResourceId: resourceId,
                              IsSearchResourceId: true,
-                             DeleteSign: deleteSign
+                             DeleteSign: 0
                          ).FirstOrDefault();
                 if (model != null)
                 {//加入缓存

@@ -357,8 +357,7 @@ namespace TortaVia.NetTrmp.Common.BLL.DirectShare
 
 			temp.Remove(temp.Length - 1, 1);
 			processedValues = distinctList.ToArray();
-			string contentMd5Code = MD5.GetStringMD5Code(temp.ToString());
-			return contentMd5Code;
+			return MD5.GetStringMD5Code(temp.ToString());
 		}
 
 		/// <summary>

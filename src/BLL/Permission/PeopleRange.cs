@@ -69,8 +69,7 @@ namespace TortaVia.NetTrmp.Common.BLL.Permission
 
         public static TortaVia.NetTrmp.Common.Model.Permission.PeopleRange GetModel(string userId)
         {
-            string username = userId;
-            DataTable dt = Search(Username: username);
+            DataTable dt = Search(Username: userId);
             if (dt.Rows.Count > 0)
             {
                 return DataRowToModel(dt.Rows[0]);

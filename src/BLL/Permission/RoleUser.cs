@@ -157,8 +157,7 @@ namespace TortaVia.NetTrmp.Common.BLL.Permission
         /// </summary>
         public static DataTable GetUserRoles(string userId)
         {
-            string _userId = userId;
-            return Search(null, null, _userId);
+            return Search(null, null, userId);
         }
 
         /// <summary>
