@@ -50,8 +50,8 @@ namespace TortaVia.NetTrmp.Common.BLL
 
         public static Model.Company GetModel(string ID)
         {
-            var List = Search<Model.Company>(ID);
-            return List?.FirstOrDefault();
+            var companies = Search<Model.Company>(ID);
+            return companies?.FirstOrDefault();
         }
 
         public static void DeleteCache(string ID)
@@ -309,13 +309,13 @@ namespace TortaVia.NetTrmp.Common.BLL
         //获取所有子机构信息
         public static List<Model.Company> GetSubCompanies(string companyId, bool isDeepSearch)
         {
-            List<Model.Company> SubCompany = new List<Model.Company>();
+            List<Model.Company> subCompanies = new List<Model.Company>();
             DataTable dt = dal.GetSubCompanies(companyId, isDeepSearch);
             if (dt != null && dt.Rows.Count > 0)
             {
-                SubCompany.AddRange(Model.Company.DataTableToList<Model.Company>(dt));
+                subCompanies.AddRange(Model.Company.DataTableToList<Model.Company>(dt));
             }
-            return SubCompany;
+            return subCompanies;
         }
 
         public static List<CachedImportCompany> Import(List<CachedImportCompany> cachedCompanys)

@@ -41,9 +41,9 @@ namespace TortaVia.NetTrmp.Common.BLL
 
         public static Company_Add GetModel(string CompanyID)
         {
-            var List = Search<Company_Add>(CompanyID);
-            if (List.Count > 0)
-                return List[0];
+            var companyAdds = Search<Company_Add>(CompanyID);
+            if (companyAdds.Count > 0)
+                return companyAdds[0];
             else
                 return null;
         }

@@ -127,15 +127,15 @@ namespace TortaVia.NetTrmp.Common.BLL
             DateTime startDate = DateTime.MinValue;
             if (week.HasValue)
             {
-                int num = 0;
+                int mondayCount = 0;
                 startDate = new DateTime(year, month.Value, 1);
                 while (true)
                 {
                     if (startDate.DayOfWeek == DayOfWeek.Monday)
                     {
-                        num++;
+                        mondayCount++;
                     }
-                    if (num == week.Value)
+                    if (mondayCount == week.Value)
                     {
                         break;
                     }
@@ -147,28 +147,28 @@ namespace TortaVia.NetTrmp.Common.BLL
             }
             else if (month.HasValue)
             {
-                DateTime value = new DateTime(year, month.Value, 1);
-                while (value.DayOfWeek != DayOfWeek.Monday)
+                DateTime firstMonday = new DateTime(year, month.Value, 1);
+                while (firstMonday.DayOfWeek != DayOfWeek.Monday)
                 {
-                    value = value.AddDays(1);
+                    firstMonday = firstMonday.AddDays(1);
                 }
-                DateTime dateTime2 = value.AddDays(28);
-                if (dateTime2.Month == month)
+                DateTime endDate = firstMonday.AddDays(28);
+                if (endDate.Month == month)
                 {
-                    dateTime2 = dateTime2.AddDays(6);
+                    endDate = endDate.AddDays(6);
                 }
                 else
                 {
-                    dateTime2 = dateTime2.AddDays(-1);
+                    endDate = endDate.AddDays(-1);
                 }
-                return new DateRange(value, dateTime2);
+                return new DateRange(firstMonday, endDate);
             }
             else
             {
-                DateTime value = new DateTime(year, 1, 1);
-                while (value.DayOfWeek != DayOfWeek.Monday)
+                DateTime firstMonday = new DateTime(year, 1, 1);
+                while (firstMonday.DayOfWeek != DayOfWeek.Monday)
                 {
-                    value = value.AddDays(1);
+                    firstMonday = firstMonday.AddDays(1);
                 }
                 startDate = new DateTime(year + 1, 1, 1);
                 while (startDate.DayOfWeek != DayOfWeek.Monday)
@@ -176,7 +176,7 @@ namespace TortaVia.NetTrmp.Common.BLL
                     startDate = startDate.AddDays(1);
                 }
                 startDate = startDate.AddDays(-1);
-                return new DateRange(value, startDate);
+                return new DateRange(firstMonday, startDate);
             }
         }
         /// <summary>

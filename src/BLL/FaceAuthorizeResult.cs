@@ -63,10 +63,10 @@ namespace TortaVia.NetTrmp.Common.BLL
 
         public static Model.FaceAuthorizeResult GetModel(Guid ResultId)
         {
-            var temp = Search<Model.FaceAuthorizeResult>(ResultId);
-            if (temp.Length > 0)
+            var results = Search<Model.FaceAuthorizeResult>(ResultId);
+            if (results.Length > 0)
             {
-                return temp[0];
+                return results[0];
             }
             return null;
         }

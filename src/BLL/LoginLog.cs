@@ -140,20 +140,20 @@ namespace TortaVia.NetTrmp.Common.BLL
 		/// <param name="ExcludeLastest"> 去掉最后一次。因为通常是当前登录的情况，需要查询出上一次登录的情况，那么需要排除最近的一次</param>
 		public static DateTime? GetLastLoginTime(string Username, bool ExcludeLastest = true)
 		{
-			int num = ExcludeLastest ? 2 : 1;
+			int latestCount = ExcludeLastest ? 2 : 1;
 
 			var dt = Search(Username: Username, pageInfo: new PageInfo()
 			{
 				IsPage = false,
 				IsSelectTop = true,
-				PageSize = num,
+				PageSize = latestCount,
 				SortField1 = "LoginTime",
 				SortType1 = SortType.DESC,
 			});
 
-			if (dt.Rows.Count < num) return null;
+			if (dt.Rows.Count < latestCount) return null;
 
-			return DateTime.Parse(dt.Rows[num - 1]["LoginTime"].ToString());
+			return DateTime.Parse(dt.Rows[latestCount - 1]["LoginTime"].ToString());
 
 		}
 

@@ -104,9 +104,9 @@ namespace TortaVia.NetTrmp.Common.BLL
 
 		public static bool TokenIsValadite(string username, Guid token)
 		{
-			if (OnUseToken.TryGetValue(username, out var ss))
+			if (OnUseToken.TryGetValue(username, out var cachedToken))
 			{
-				return ss == token;
+				return cachedToken == token;
 			}
 			else
 			{

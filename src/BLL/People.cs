@@ -648,8 +648,8 @@ namespace TortaVia.NetTrmp.Common.BLL
             var allpeoples= GetPeopleList(null, company);
             if (!string.IsNullOrWhiteSpace(company))
             {
-                string companyflag = company + ":";
-                allpeoples = allpeoples.FindAll(a => a.CompanyId == company||a.CompanyId.StartsWith(companyflag));
+                string companyPrefix = company + ":";
+                allpeoples = allpeoples.FindAll(a => a.CompanyId == company||a.CompanyId.StartsWith(companyPrefix));
             }
             List<TortaVia.NetTrmp.Common.Model.PeopleSimple> result = allpeoples.FindAll(a => !haveIn.Contains(a.Username));
             return PeopleSimple.DoPageInfo(result, pageinfo);
@@ -774,13 +774,13 @@ namespace TortaVia.NetTrmp.Common.BLL
         public static int GetCachedCountByCompanyId(string companyId, int auditState = -1, bool includeSubCompany = true)
         {
             string cacheKey = string.Format("UserCount-{0}-{1}-{2}", companyId, auditState, (includeSubCompany ? 1 : 0));
-            var buffer = NetTrmpEnvironment.InProcessCache.Get(cacheKey);
-            if (buffer == null)
+            var cachedCount = NetTrmpEnvironment.InProcessCache.Get(cacheKey);
+            if (cachedCount == null)
             {
-                buffer = People.GetCountByCompanyId(companyId, auditState, includeSubCompany);
-                NetTrmpEnvironment.InProcessCache.InsertAbsolute(cacheKey, buffer, 60);
+                cachedCount = People.GetCountByCompanyId(companyId, auditState, includeSubCompany);
+                NetTrmpEnvironment.InProcessCache.InsertAbsolute(cacheKey, cachedCount, 60);
             }
-            return (int)buffer;
+            return (int)cachedCount;
         }
 
         public static Guid GetUserPhoto(string userID)

@@ -1088,36 +1088,36 @@ namespace TortaVia.NetTrmp.Common.BLL
                     if(hasIDCard)
                     {
                         //检查身份证
-                        string regIdCard = dr["身份证号"].ToString().Trim();
-                        if (!string.IsNullOrWhiteSpace(regIdCard))
+                        string idCard = dr["身份证号"].ToString().Trim();
+                        if (!string.IsNullOrWhiteSpace(idCard))
                         {
-                            if (identifiesInExcel.ContainsKey(regIdCard))
+                            if (identifiesInExcel.ContainsKey(idCard))
                             {
-                                sb.AppendFormat("此行用户身份证号与第{0}行重复；", identifiesInExcel[regIdCard] + 2);
+                                sb.AppendFormat("此行用户身份证号与第{0}行重复；", identifiesInExcel[idCard] + 2);
                             }
                             else
                             {
-                                identifiesInExcel.Add(regIdCard, row);
+                                identifiesInExcel.Add(idCard, row);
                             }
                         }
                         if (exists)
                         {
                             if (this._propertiesToOverride.Contains("身份证号"))
                             {
-                                if (string.IsNullOrWhiteSpace(regIdCard))
+                                if (string.IsNullOrWhiteSpace(idCard))
                                 {
-                                    p.IDCard = regIdCard;
+                                    p.IDCard = idCard;
                                 }
-                                else if (regIDCard.IsMatch(regIdCard))
+                                else if (regIDCard.IsMatch(idCard))
                                 {
                                     //检查身份证号是否被其他人使用
-                                    if (People.ExistsIDCard(username, regIdCard))
+                                    if (People.ExistsIDCard(username, idCard))
                                     {
                                         sb.Append("身份证号被其他用户使用；");
                                     }
                                     else
                                     {
-                                        p.IDCard = regIdCard;
+                                        p.IDCard = idCard;
                                     }
                                 }
                                 else
@@ -1128,20 +1128,20 @@ namespace TortaVia.NetTrmp.Common.BLL
                         }
                         else
                         {
-                            if (string.IsNullOrWhiteSpace(regIdCard))
+                            if (string.IsNullOrWhiteSpace(idCard))
                             {
-                                p.IDCard = regIdCard;
+                                p.IDCard = idCard;
                             }
-                            else if (regIDCard.IsMatch(regIdCard))
+                            else if (regIDCard.IsMatch(idCard))
                             {
                                 //检查身份证号是否被其他人使用
-                                if (People.ExistsIDCard(username, regIdCard))
+                                if (People.ExistsIDCard(username, idCard))
                                 {
                                     sb.Append("身份证号被其他用户使用；");
                                 }
                                 else
                                 {
-                                    p.IDCard = regIdCard;
+                                    p.IDCard = idCard;
                                 }
                             }
                             else

@@ -71,10 +71,10 @@ namespace TortaVia.NetTrmp.Common.BLL
         /// <returns></returns>
         public static TortaVia.NetTrmp.Common.Model.PeopleManageSkill GetModel(string typeName, int flag)
         {
-            List<TortaVia.NetTrmp.Common.Model.PeopleManageSkill> modelPeopleCategoryList = DataTableToList(GetList(string.Format(" [TypeName]='{0}' and [ManageSkillType]={1}", (typeName ?? string.Empty).Replace("'", "''"), flag)));
-            if (modelPeopleCategoryList.Count > 0)
+            List<TortaVia.NetTrmp.Common.Model.PeopleManageSkill> skills = DataTableToList(GetList(string.Format(" [TypeName]='{0}' and [ManageSkillType]={1}", (typeName ?? string.Empty).Replace("'", "''"), flag)));
+            if (skills.Count > 0)
             {
-                return modelPeopleCategoryList[0];
+                return skills[0];
             }
             return null;
         }

@@ -85,25 +85,25 @@ namespace TortaVia.NetTrmp.Common.BLL
 
         public static Model.PeoplePhoto[] DataTableToArray(DataTable dt)
         {
-            Model.PeoplePhoto[] jsonModels = new Model.PeoplePhoto[dt.Rows.Count];
-            for (int i = 0; i < jsonModels.Length; i++)
-                jsonModels[i] = DataRowToModel(dt.Rows[i]);
-            return jsonModels;
+            Model.PeoplePhoto[] models = new Model.PeoplePhoto[dt.Rows.Count];
+            for (int i = 0; i < models.Length; i++)
+                models[i] = DataRowToModel(dt.Rows[i]);
+            return models;
         }
         public static Model.PeoplePhoto DataRowToModel(DataRow Rows)
         {
-            var GetModel = new Model.PeoplePhoto();
-            GetModel.ID = (Guid)Rows["ID"];
-            if (Rows["Username"] != DBNull.Value) GetModel.Username = (string)Rows["Username"];
+            var model = new Model.PeoplePhoto();
+            model.ID = (Guid)Rows["ID"];
+            if (Rows["Username"] != DBNull.Value) model.Username = (string)Rows["Username"];
 
-            Guid _tempPhotoId;
-            if (Rows["Photo"] != DBNull.Value && Guid.TryParse(Rows["Photo"].ToString(), out _tempPhotoId))
+            Guid photoId;
+            if (Rows["Photo"] != DBNull.Value && Guid.TryParse(Rows["Photo"].ToString(), out photoId))
             {
-                GetModel.Photo = _tempPhotoId;
+                model.Photo = photoId;
             }
 
-            if (Rows["AuditState"] != DBNull.Value) GetModel.AuditState = (int)Rows["AuditState"];
-            return GetModel;
+            if (Rows["AuditState"] != DBNull.Value) model.AuditState = (int)Rows["AuditState"];
+            return model;
         }
 
         /// <summary>
@@ -226,9 +226,9 @@ namespace TortaVia.NetTrmp.Common.BLL
                 responseMessage.EnsureSuccessStatusCode();
                 if (responseMessage.IsSuccessStatusCode)
                 {
-                    var s = responseMessage.Content.ReadAsStringAsync().Result;
+                    var responseText = responseMessage.Content.ReadAsStringAsync().Result;
                     Guid resultId;
-                    return Guid.TryParse(s, out resultId) ? resultId : (Guid?)null;
+                    return Guid.TryParse(responseText, out resultId) ? resultId : (Guid?)null;
                 }
                 return null;
             }

@@ -32,12 +32,12 @@ namespace TortaVia.NetTrmp.Common.BLL
         {
             get
             {
-                List<string> listTemp = new List<string>();
+                List<string> newMessages = new List<string>();
                 while (_newMessageList.TryTake(out string message))
                 {
-                    listTemp.Add(message);
+                    newMessages.Add(message);
                 }
-                return listTemp;
+                return newMessages;
             }
         }
 
@@ -166,15 +166,15 @@ namespace TortaVia.NetTrmp.Common.BLL
         private void Import()
         {
             string[] photos = Directory.GetFiles(this._uncompressFolder);
-            int rows = photos.Length;
-            this.CurrentState = string.Format("开始导入图片，共{0}个任务需要处理！", rows);
-            this._newMessageList.Add(string.Format("开始导入图片，共{0}个任务需要处理！", rows));
-            this._allMessageList.Add(string.Format("开始导入图片，共{0}个任务需要处理！", rows));
+            int photoCount = photos.Length;
+            this.CurrentState = string.Format("开始导入图片，共{0}个任务需要处理！", photoCount);
+            this._newMessageList.Add(string.Format("开始导入图片，共{0}个任务需要处理！", photoCount));
+            this._allMessageList.Add(string.Format("开始导入图片，共{0}个任务需要处理！", photoCount));
             int successCount = 0;
             int failCount = 0;
-            for (int i = 0; i < rows; i++)
+            for (int i = 0; i < photoCount; i++)
             {
-                this.CurrentState = string.Format("共{0}个任务需要处理，目前正在处理第{1}个，剩余{2}个...", rows, i + 1, rows - i - 1);
+                this.CurrentState = string.Format("共{0}个任务需要处理，目前正在处理第{1}个，剩余{2}个...", photoCount, i + 1, photoCount - i - 1);
                 if (this.Import(photos[i]))
                 {
                     successCount++;

@@ -61,10 +61,10 @@ namespace TortaVia.NetTrmp.Common.BLL
         /// </summary>
         public static Model.UserIdRelation GetModel(string Username)
         {
-            var temp = Search<Model.UserIdRelation>(Username);
-            if (temp.Length > 0)
+            var relations = Search<Model.UserIdRelation>(Username);
+            if (relations.Length > 0)
             {
-                return temp[0];
+                return relations[0];
             }
             return null;
         }

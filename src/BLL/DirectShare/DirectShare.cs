@@ -339,14 +339,14 @@ namespace TortaVia.NetTrmp.Common.BLL.DirectShare
 				return MD5.GetStringMD5Code(string.Empty);
 			}
 
-			string[] array = selectedValues.Split(new string[] { "|" }, StringSplitOptions.RemoveEmptyEntries);
-			if (array.Length == 0)
+			string[] splitValues = selectedValues.Split(new string[] { "|" }, StringSplitOptions.RemoveEmptyEntries);
+			if (splitValues.Length == 0)
 			{
 				processedValues = new string[0];
 				return MD5.GetStringMD5Code(string.Empty);
 			}
 
-			IEnumerable<string> distinctList = array.OrderBy(id => id).Distinct();
+			IEnumerable<string> distinctList = splitValues.OrderBy(id => id).Distinct();
 			StringBuilder temp = new StringBuilder();
 
 			foreach (string v in distinctList)
@@ -482,8 +482,8 @@ namespace TortaVia.NetTrmp.Common.BLL.DirectShare
 				string companyPrefix = company + ":";
 				users = users.FindAll(a => a.CompanyId == company || a.CompanyId.StartsWith(companyPrefix));
 			}
-			List<Model.PeopleSimple> strs2 = users.FindAll(a => !haveIn.Contains(a.Username));
-			return PeopleSimple.DoPageInfo(strs2, pageinfo);
+			List<Model.PeopleSimple> notInUsers = users.FindAll(a => !haveIn.Contains(a.Username));
+			return PeopleSimple.DoPageInfo(notInUsers, pageinfo);
 		}
 
 

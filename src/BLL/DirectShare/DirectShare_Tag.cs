@@ -28,16 +28,16 @@ namespace TortaVia.NetTrmp.Common.BLL.DirectShare
 
         public static bool Add(Guid directShareId, List<string> tagIds)
         {
-            var Guids = new List<Guid>();
+            var tagGuids = new List<Guid>();
             foreach (var item in tagIds)
             {
-                if (Guid.TryParse(item, out var G))
+                if (Guid.TryParse(item, out var tagId))
                 {
-                    Guids.Add(G);
+                    tagGuids.Add(tagId);
                 }
             }
 
-            return Add(directShareId, Guids);
+            return Add(directShareId, tagGuids);
         }
 
         public static bool Update(Model.DirectShare.DirectShare_Tag model)
@@ -54,8 +54,8 @@ namespace TortaVia.NetTrmp.Common.BLL.DirectShare
 
         public static Model.DirectShare.DirectShare_Tag GetModel(Guid ID ,Guid? TagId = null) 
         {
-            var model = Search<Model.DirectShare.DirectShare_Tag>(ID, TagId);
-            return model?.FirstOrDefault();
+            var models = Search<Model.DirectShare.DirectShare_Tag>(ID, TagId);
+            return models?.FirstOrDefault();
         }
 
         public static void DeleteCache(Guid ID)

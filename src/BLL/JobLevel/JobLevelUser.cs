@@ -262,8 +262,8 @@ namespace TortaVia.NetTrmp.Common.BLL.JobLevel
                 null, 0);
             if (joblevelUsers != null && joblevelUsers.Count() > 0)
             {
-                Guid jobLevelid = joblevelUsers.First().JobLevelId;
-                Model.JobLevel.JobLevel jobLevel = TortaVia.NetTrmp.Common.BLL.JobLevel.JobLevel.GetModelByCache(jobLevelid);
+                Guid firstJobLevelId = joblevelUsers.First().JobLevelId;
+                Model.JobLevel.JobLevel jobLevel = TortaVia.NetTrmp.Common.BLL.JobLevel.JobLevel.GetModelByCache(firstJobLevelId);
                 if (jobLevel != null && jobLevel.IsActive == 1 && jobLevel.DeleteSign == 0)
                 {
                     jobLevelId = jobLevel.ID;

@@ -145,10 +145,10 @@ namespace TortaVia.NetTrmp.Common.BLL.Permission
         {
             if (string.IsNullOrWhiteSpace(username))
                 return;
-            string key = typeof(PeopleRange).FullName + "-peoplerange-" + username;
-            string key1 = typeof(PeopleRange).FullName + "-applyrange-" + username;
-            NetTrmpEnvironment.InProcessCache.Remove(key1);
-            NetTrmpEnvironment.InProcessCache.Remove(key);
+            string rangeKey = typeof(PeopleRange).FullName + "-peoplerange-" + username;
+            string applyRangeKey = typeof(PeopleRange).FullName + "-applyrange-" + username;
+            NetTrmpEnvironment.InProcessCache.Remove(applyRangeKey);
+            NetTrmpEnvironment.InProcessCache.Remove(rangeKey);
           
 
         }

@@ -56,22 +56,22 @@ namespace TortaVia.NetTrmp.Common.BLL.Permission
         /// </summary>
         public static bool Delete(int roleId)
         {
-            var userRoles = RoleUser.GetRoleUsers(roleId, -1, out int temp);
-            var uses = new List<string>();
+            var userRoles = RoleUser.GetRoleUsers(roleId, -1, out _);
+            var usernames = new List<string>();
             if (userRoles != null && userRoles.Rows.Count > 0)
             {
                 foreach (DataRow row in userRoles.Rows)
                 {
                     string username = row["Username"].ToString();
-                    if (!uses.Contains(username))
+                    if (!usernames.Contains(username))
                     {
-                        uses.Add(username);
+                        usernames.Add(username);
                     }
                 }
 
             }
-            foreach (var use in uses)
-                UserPermission.DeleteCachePermission(use);
+            foreach (var username in usernames)
+                UserPermission.DeleteCachePermission(username);
                 //清除绑定
                 RoleUser.ClearRoleUser(roleId);
             //清除权限

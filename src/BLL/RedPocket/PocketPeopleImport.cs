@@ -68,16 +68,16 @@ namespace TortaVia.NetTrmp.Common.BLL.RedPocket
             PeopleArrangement();
             peopleinexcel =PocketPeopleInfo.ToBonusList(_peopleinexcel);
 
-            int index1 = 1;
+            int rowIndex = 1;
             //在插入人员时，进行对比插入，当姓名与用户名不匹配时，所求的值为空，报错
             foreach (ImportPeopleModel pe in peopleinexcel)
             {
                 string username = pe.Username;
                 if (pe.Name != People.GetModel(username)?.Name)
                 {
-                    Errors.Add(new ErrorInfo { ErrorCode = -1, IntValue = index1, ShowMessage = string.Format("列“{0}”人员姓名与用户名无法对应", index1 + 1) });
+                    Errors.Add(new ErrorInfo { ErrorCode = -1, IntValue = rowIndex, ShowMessage = string.Format("列“{0}”人员姓名与用户名无法对应", rowIndex + 1) });
                 }
-                index1++;
+                rowIndex++;
 
             }
             return Errors.Count == 0;

@@ -27,16 +27,16 @@ namespace TortaVia.NetTrmp.Common.BLL.RedPocket
 
         public static bool AddList(List<Model.RedPocket.PocketStrategy> modelList)
         {
-            var flag = true;
+            var added = true;
             foreach (var model in modelList)
             {
-                flag = dal.Add(model);
-                if (!flag)
+                added = dal.Add(model);
+                if (!added)
                 {
-                    return flag;
+                    return added;
                 }
             }
-            return flag;
+            return added;
         }
 
         public static bool Update(Model.RedPocket.PocketStrategy model)
